@@ -1,0 +1,17 @@
+namespace AlwaysOnline.Model
+{
+    /// <summary>
+    /// Startup stages, listed in the order they are reached.
+    /// </summary>
+    public enum AppState
+    {
+        DeviceInit,//未初始化
+        NotLogin,//未登录
+        LoginComplete,//用户已登录
+        ServiceInitComplete //服务初始化完成
+        
+   
+
+
+    }
+}

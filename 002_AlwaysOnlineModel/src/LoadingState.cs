@@ -1,0 +1,13 @@
+namespace AlwaysOnline.Model
+{
+  /// <summary>
+  /// Loading steps, listed in the order they run.
+  /// </summary>
+  public  enum LoadingState
+  {
+       CheckSIMCard,//检测SIM卡
+       CheckServerState,//检测服务器状态
+       CheckUserInfo,//设备注册
+       CheckPlan//检查认证计划状态
+    }
+}

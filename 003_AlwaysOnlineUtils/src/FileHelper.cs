@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.IO;
+
+namespace AlwaysOnline.Utils
+{
+    public class FileHelper
+    {
+        /// <summary>
+        /// 复制文件夹及文件
+        /// </summary>
+        /// <param name="sPath">源文件夹</param>
+        /// <param name="dPath">目标文件夹</param>
+        public static void CopyDirectory(string sPath, string dPath)
+        {
+            string[] directories = Directory.GetDirectories(sPath);
+
+            if (!Directory.Exists(dPath))
+                Directory.CreateDirectory(dPath);
+            DirectoryInfo sdir = new DirectoryInfo(sPath);
+
+            DirectoryInfo[] fileinfo = sdir.GetDirectories();
+
+            CopyFile(sdir, dPath);
+            if (fileinfo.Length > 0)
+            {
+                foreach (DirectoryInfo fileInfo in fileinfo)
+                {
+                    string sourcePath = fileInfo.FullName;
+                    string destPath = sourcePath.Replace(sPath, dPath);
+                    if (!Directory.Exists(destPath))
+                    {
+                        Directory.CreateDirectory(destPath);
+                    }
+                    CopyFile(fileInfo, destPath);
+                    CopyDirectory(sourcePath, destPath);
+                }
+            }
+        }
+
+
+        public static void CopyFile(DirectoryInfo path, string desPath)
+        {
+            string sourcePath = path.FullName;
+
+            FileInfo[] sdirinfo = path.GetFiles();
+            foreach (FileInfo fileInfo in sdirinfo)
+            {
+                string sourceFile = fileInfo.FullName;
+                string destFile = sourceFile.Replace(sourcePath, desPath);
+                fileInfo.CopyTo(destFile, true);
+            }
+        }
+
+        public static string stringFormat(string str, int n)
+        {
+            try
+            {
+                string temp = string.Empty;
+                if (Encoding.Default.GetByteCount(str) <= n)
+                {
+                    return str;
+                }
+                else
+                {
+                    int byteCount = 0;
+                    char[] sChar = str.ToCharArray();
+                    for (int i = 0; i < sChar.Length && byteCount < n - 2; i++)
+                    {
+                        if (sChar[i] >= 0x4E00 && sChar[i] <= 0x9FA5)//utf-8的中文占3个字节，gb2312的中文2个字节
+                        {
+                            temp += sChar[i];
+                            byteCount += 2;
+                        }
+                        else
+                        {
+                            temp += sChar[i];
+                            byteCount++;
+                        }
+                    }
+                    return temp + "...";
+                }
+            }
+            catch
+            {
+                return "";
+            }
+
+        }
+    }
+}
