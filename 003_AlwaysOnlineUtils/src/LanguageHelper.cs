@@ -155,5 +155,17 @@ namespace AlwaysOnline.Utils
             set { _texts = value; }
         }
     }
+
+    /// <summary>
+    /// 多语言文字，如 &lt;Text Key="..." Value="..." /&gt;
+    /// </summary>
+    [Serializable()]
+    public class Text
+    {
+        [System.Xml.Serialization.XmlAttribute]
+        public string Key { get; set; }
+        [System.Xml.Serialization.XmlAttribute]
+        public string Value { get; set; }
+    }
     #endregion
 }

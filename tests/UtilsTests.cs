@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Text;
+using AlwaysOnline.Model;
+using AlwaysOnline.Utils;
+using Xunit;
+
+namespace AlwaysOnline.Tests
+{
+    public class UtilsTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "ao-" + Guid.NewGuid().ToString("N"));
+
+        public UtilsTests() { Directory.CreateDirectory(dir); }
+
+        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
+
+        [Fact]
+        public void GetServiceStatusInfo_sends_signed_query_and_parses_reply()
+        {
+            using (var server = new LocalServer((req, resp) => Encoding.UTF8.GetBytes(
+                "{\"iccid\":\"8986\",\"retcode\":\"0\",\"isActive\":true,\"dataRemaining\":\"1024\",\"cardType\":\"1\"}")))
+            {
+                WebSyncHelper.BaseURL_NEW = server.BaseUrl;
+                ServiceStatusInfo info = WebSyncHelper.GetServiceStatusInfo("8986", "dev1", "st1");
+
+                Assert.NotNull(info);
+                Assert.True(info.isActive);
+                Assert.Equal("0", info.retcode);
+                Assert.Equal("1024", info.dataRemaining);
+                string s = WebSyncHelper.SHA256(WebSyncHelper.SHA256("8986dev1st1"));
+                Assert.Equal("/serviceStatus/queryStatus?iccid=8986&deviceid=dev1&st=st1&s=" + s, server.Requests[0]);
+                Assert.Equal(64, s.Length);
+            }
+        }
+
+        [Fact]
+        public void Server_error_or_no_server_gives_null()
+        {
+            using (var server = new LocalServer((req, resp) => { resp.StatusCode = 500; return Encoding.UTF8.GetBytes("oops"); }))
+            {
+                WebSyncHelper.BaseURL_NEW = server.BaseUrl;
+                Assert.Null(WebSyncHelper.GetInetAccessServicePlan("1", "2", "3"));
+            }
+            WebSyncHelper.BaseURL_NEW = "http://127.0.0.1:1/";
+            Assert.Null(WebSyncHelper.AliveCheck("1", "2"));
+        }
+
+        [Fact]
+        public void LanguageHelper_reads_texts_and_returns_key_when_missing()
+        {
+            string lanDir = Path.Combine(dir, "Language") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(lanDir);
+            File.WriteAllText(lanDir + "en.xml",
+                "<MultiLanguage><TextList><Text Key=\"Application Name\" Value=\"AlwaysOnline\" /></TextList></MultiLanguage>");
+
+            var helper = new LanguageHelper(lanDir);
+
+            Assert.Equal("AlwaysOnline", helper.GetMutiLanguageText(LanguageKeys.Application_Name));
+            Assert.Equal(LanguageKeys.Guide_Info, helper.GetMutiLanguageText(LanguageKeys.Guide_Info));
+        }
+
+        [Fact]
+        public void ConvertorHelper_round_trips_user_info_and_gives_null_for_missing_file()
+        {
+            string path = Path.Combine(dir, "User.xml");
+            ConvertorHelper.WriteToXml(new UserInfo { Url = "http://127.0.0.1/", IsShowFlowBall = true, FlowLimit = 300 }, path);
+
+            var back = ConvertorHelper.ReadFromXml<UserInfo>(path) as UserInfo;
+
+            Assert.Equal("http://127.0.0.1/", back.Url);
+            Assert.True(back.IsShowFlowBall);
+            Assert.Equal(300, back.FlowLimit);
+            Assert.Null(ConvertorHelper.ReadFromXml<UserInfo>(Path.Combine(dir, "none.xml")));
+        }
+
+        [Fact]
+        public void PreferentialHelper_saves_offers_and_their_images_only_for_a_newer_version()
+        {
+            LocalServer server = null;
+            server = new LocalServer((req, resp) =>
+            {
+                if (req.Url.AbsolutePath.EndsWith(".png")) return new byte[] { 1, 2, 3 };
+                return Encoding.UTF8.GetBytes("{\"retcode\":\"0\",\"version\":\"2\",\"data\":[{\"category\":{\"category_icon\":\""
+                    + server.BaseUrl + "cat.png\",\"cid\":\"1\"},\"items\":[{\"title\":\"Offer\",\"picture\":\""
+                    + server.BaseUrl + "pic.png\",\"small_icon\":\"" + server.BaseUrl + "icon.png\"}]}]}");
+            });
+            using (server)
+            {
+                WebSyncHelper.BaseURL = server.BaseUrl;
+                string config = dir + Path.DirectorySeparatorChar, images = Path.Combine(dir, "img");
+
+                Assert.Null(PreferentialHelper.UpdatePreferentialInfo(config, images, "1", "2", "3", "2"));
+                Assert.False(File.Exists(config + "Preferential.xml"));
+
+                PreferentialInfo info = PreferentialHelper.UpdatePreferentialInfo(config, images, "1", "2", "3", "1");
+
+                Assert.Equal("Offer", info.data[0].items[0].title);
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(images, "pic.png")));
+                Assert.True(File.Exists(Path.Combine(images, "cat.png")));
+                Assert.True(File.Exists(Path.Combine(images, "icon.png")));
+                var saved = ConvertorHelper.ReadFromXml<PreferentialInfo>(config + "Preferential.xml") as PreferentialInfo;
+                Assert.Equal("2", saved.version);
+                Assert.Contains(server.Requests, r => r.StartsWith("/activitycard.xhtml?iccid=1&deviceid=2&st=3&s="));
+            }
+        }
+    }
+}
