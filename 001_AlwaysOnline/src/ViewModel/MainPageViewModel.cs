@@ -491,7 +491,7 @@ namespace AlwaysOnline.ViewModel
 
 
                     //判断4G中继开关是否关闭
-                    if (apnHelper.simMobileBroadbandObject.GetSoftwareRadioState() == SIMMobileBroadbandLibrary.MBN_RADIO_STATE.MBN_RADIO_STATE_OFF)
+                    if (apnHelper.simMobileBroadbandObject.GetSoftwareRadioState() == SIMMobileBroadbandLibrary.MBN_RADIO_STATE.MBN_RADIO_OFF_STATE)
                     {
                         Describe = languageHelper.GetMutiLanguageText("APNRadioOff");
                         ConnectState = ServerConnectState.Fail;
@@ -1378,7 +1378,7 @@ namespace AlwaysOnline.ViewModel
                 _waitConnectHandle = new AutoResetEvent(false);
                 resConnect = apnHelper.ConnectAPN(apn);
                 LogHelper.WriteLog("resConnect:" + resConnect.ToString());
-                if (resConnect != MBN_CONNECT_ERROR_CODE.MBN_CONNECT_ERROR_NONE)
+                if (resConnect != MBN_CONNECT_ERROR_CODE.ERROR_OK)
                 {
                     if (i == 2)
                     {

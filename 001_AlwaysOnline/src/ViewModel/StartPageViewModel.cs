@@ -218,7 +218,7 @@ namespace AlwaysOnline.ViewModel
                     if (InitState == InitState.APNSetting && isFirst == false)
                         InitState = InitState.Checking;
 
-                    if ((MBN_RADIO_STATE)apnHelper.simMobileBroadbandObject.GetSoftwareRadioState() == MBN_RADIO_STATE.MBN_RADIO_OFF)
+                    if ((MBN_RADIO_STATE)apnHelper.simMobileBroadbandObject.GetSoftwareRadioState() == MBN_RADIO_STATE.MBN_RADIO_OFF_STATE)
                     {
                         System.Threading.Thread.Sleep(5000);
                         Describe = languageHelper.GetMutiLanguageText("APNRadioOff");
