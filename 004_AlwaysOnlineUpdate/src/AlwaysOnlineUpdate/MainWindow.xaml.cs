@@ -1,3 +1,4 @@
+using AlwaysOnline.Utils;
 using AlwaysOnlineUpdate.Manage;
 using AlwaysOnlineUpdate.UI;
 using System;

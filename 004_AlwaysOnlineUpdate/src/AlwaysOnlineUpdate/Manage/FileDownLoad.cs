@@ -1,3 +1,4 @@
+using AlwaysOnline.Utils;
 using AlwaysOnlineUpdate.Models;
 using System;
 using System.Collections.Generic;

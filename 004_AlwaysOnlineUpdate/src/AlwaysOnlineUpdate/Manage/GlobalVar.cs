@@ -1,3 +1,4 @@
+using AlwaysOnline.Utils;
 using AlwaysOnlineUpdate.Models;
 using System;
 using System.IO;
@@ -24,14 +25,14 @@ namespace AlwaysOnlineUpdate.Manage
 
         public static readonly Int32 MSG_UPDATE=0x803;
 
-        public static String UpdateVersion = string.Empty;
-        public static Download download = new Download();
+        public static String UpdateVersion { get { return WebDataProvider.UpdateVersion; } }
+        public static Download download { get { return WebDataProvider.download; } }
         public static UpdateInfo myUpdateInfo = new UpdateInfo();
         public static string ProcessID = string.Empty;
         
-        public static string UpdateContent = string.Empty;
+        public static string UpdateContent { get { return WebDataProvider.UpdateContent; } }
 
-        public static bool IsLaunch = true;
+        public static bool IsLaunch { get { return WebDataProvider.IsLaunch; } }
 
         static GlobalVar()
         {
@@ -48,7 +49,7 @@ namespace AlwaysOnlineUpdate.Manage
             //判断升级配置文件是否存在
             if (File.Exists(UpdateConfigPath))
             {
-                myUpdateInfo = XmlHelper.ReadFromXmlPath<UpdateInfo>(UpdateConfigPath) as UpdateInfo;
+                myUpdateInfo = ConvertorHelper.ReadFromXml<UpdateInfo>(UpdateConfigPath) as UpdateInfo;
             }
             if (myUpdateInfo == null)
             {
@@ -61,7 +62,7 @@ namespace AlwaysOnlineUpdate.Manage
         /// </summary>
         public static void WriteXML()
         {
-            XmlHelper.WriteToXmlPath<UpdateInfo>(myUpdateInfo, UpdateConfigPath);
+            ConvertorHelper.WriteToXml<UpdateInfo>(myUpdateInfo, UpdateConfigPath);
         }
     }
 }

@@ -1,3 +1,4 @@
+using AlwaysOnline.Utils;
 using AlwaysOnlineUpdate.Manage;
 using AlwaysOnlineUpdate.Models;
 using Evritra.CertificateValidation;
@@ -256,7 +257,7 @@ namespace AlwaysOnlineUpdate.UI
                     WebsiteInfo websiteConfig = new WebsiteInfo();
                     if (File.Exists(GlobalVar.WebsitePath))
                     {
-                        websiteConfig = XmlHelper.ReadFromXmlPath<WebsiteInfo>(GlobalVar.WebsitePath) as WebsiteInfo;
+                        websiteConfig = ConvertorHelper.ReadFromXml<WebsiteInfo>(GlobalVar.WebsitePath) as WebsiteInfo;
                     }
                     if (websiteConfig == null)
                     {
