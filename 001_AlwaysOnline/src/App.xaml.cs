@@ -42,6 +42,8 @@ namespace AlwaysOnline
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+            this.DispatcherUnhandledException += Current_DispatcherUnhandledException;
             // Windows are enumerated before the arguments are read, so closeall and update already
             // know whether a running copy exists.
             CallBack myCallBack = new CallBack(Report);

@@ -7,7 +7,10 @@ namespace AlwaysOnline.Model
     {
         Def,
         APN_Connect,
-        APN_DisConnect
+        APN_DisConnect,
+        NotConnected,//未连接
+        OnConnecting,//正在连接
+        OnDisConnecting//正在断开
 
     }
 

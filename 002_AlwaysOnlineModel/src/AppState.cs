@@ -8,7 +8,11 @@ namespace AlwaysOnline.Model
         DeviceInit,//未初始化
         NotLogin,//未登录
         LoginComplete,//用户已登录
-        ServiceInitComplete //服务初始化完成
+        ServiceInitComplete, //服务初始化完成
+        Normal,//正常运行
+        UserWaiting,//等待用户登录
+        Login,//登录中
+        LoginOut//已退出登录
         
    
 

@@ -7,7 +7,14 @@ namespace AlwaysOnline.Model
     {
         ChinaUnicom = 1,//联通卡
         ChinaMobile,//移动卡
-        ChinaTelecom//电信卡
+        ChinaTelecom,//电信卡
+        PrivateCard,//专网卡
+        PublicCard,//公网卡
+        NP,//NP卡
+        POSTPAID,//后付费卡
+        MIFI,//MIFI设备卡
+        预付费,//预付费卡
+        Evritra100G//100G卡
     }
 
 

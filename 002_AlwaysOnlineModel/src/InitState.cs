@@ -11,5 +11,12 @@ namespace AlwaysOnline.Model
        DeviceInit_Sucess,
        UpdateNetConfig_Fail,//更新网络配置失败
        UpdateNetConfig_Success,
+       Check,//待检测
+       Checking,//检测中
+       InitError,//初始化错误
+       APNBeginSet,//开始设置APN
+       APNSetting,//设置APN中
+       GuideToNext,//引导进入下一步
+       Finish//完成
     }
 }

@@ -8,6 +8,10 @@ namespace AlwaysOnline.Model
        CheckSIMCard,//检测SIM卡
        CheckServerState,//检测服务器状态
        CheckUserInfo,//设备注册
-       CheckPlan//检查认证计划状态
+       CheckPlan,//检查认证计划状态
+       Begin,//开始加载
+       LoadingNotif,//加载提示
+       Loading,//加载中
+       Complete//加载完成
     }
 }

@@ -17,7 +17,20 @@ namespace AlwaysOnline.Model
         Def,//未定
         ICCIDAndIMEICheckFailed,//ICCID 与 IMEI 校验失败
         NetworkProtocol,//必须使用联通或电信卡 
-        ActiveSuccess//激活成功
+        ActiveSuccess,//激活成功
+        None,//无状态
+        Fail,//失败
+        ConnectFail,//连接失败
+        Success,//成功
+        Normal,//正常
+        Protocol,//显示网络服务协议
+        InitComplete,//初始化完成
+        UserWeiHu,//用户维护
+        LiuLiangRemind,//流量提醒
+        FlowOff,//流量关闭
+        FlowLimit,//流量达到上限
+        Connecting,//正在连接
+        二次充值推荐关闭//二次充值推荐关闭
     }
 
     

@@ -71,7 +71,7 @@ namespace AlwaysOnline.Manage
         public static bool IsTest = false;
         public static bool CurrentIsApn1 = false;
         public static ApnConnectState ApnConnectState = ApnConnectState.NotConnected;
-        public static AppState AppState = AppState.Nomal;        
+        public static AppState AppState = AppState.Normal;        
         public static Window CurrentWindow = null;
         public static Window FlowBallWindow = null;
 
@@ -106,9 +106,9 @@ namespace AlwaysOnline.Manage
         internal static string UpdateConfigPath = AppResourcesPath + "\\Config\\UpdateConfig.xml";
 
         public static string WebsitePath = AppDomain.CurrentDomain.BaseDirectory + "\\Website\\WebsiteInfo.xml";
-        public static string UpdateVersion = string.Empty;
+        public static string UpdateVersion { get { return WebDataProvider.UpdateVersion; } }
         public static bool IsJumpAutoUdate = false;
-        public static bool IsAskUpdate = false;
+        public static bool IsAskUpdate { get { return WebDataProvider.IsAskUpdate; } }
         public static CardType MyCardType = CardType.PrivateCard;
         /// <summary>
         /// 信任签名验证

@@ -2,7 +2,6 @@ using AlwaysOnline.Control;
 using AlwaysOnline.Manage;
 using AlwaysOnline.Model;
 using AlwaysOnline.Utils;
-using AlwaysOnline.View.CustomUserControl;
 using AlwaysOnline.ViewModel;
 using System;
 using System.Threading;

@@ -11,7 +11,6 @@ using System.Windows.Threading;
 
 using AlwaysOnline.Control;
 using AlwaysOnline;
-using AlwaysOnline.Event;
 using AlwaysOnline.Model;
 using AlwaysOnline.Utils;
 using Microsoft.WindowsAPICodePack.Shell;

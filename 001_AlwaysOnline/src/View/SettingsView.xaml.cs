@@ -3,7 +3,6 @@ using AlwaysOnline.Model;
 using AlwaysOnline.Utils;
 using AlwaysOnline.Windows;
 using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -113,7 +112,7 @@ namespace AlwaysOnline.View
             if (isCheck)
                 return;
             isCheck = true;
-            if (WebDataProvidercs.HasInternetAccess())
+            if (WebDataProvider.HasInternetAccess())
             {                 
                 // Captured on the UI thread. Reading Dispatcher.CurrentDispatcher on the worker
                 // thread would give that thread its own dispatcher, not the UI one.
@@ -121,7 +120,7 @@ namespace AlwaysOnline.View
                 ThreadStart ths = delegate
                 {
                     // .Result blocks only this background thread, never the UI.
-                    var r = Task.Run(() => { return WebDataProvidercs.GetIsUpdate(); }).Result;
+                    var r = Task.Run(() => { return WebDataProvider.GetIsUpdate(); }).Result;
                     ui.BeginInvoke(new Action(delegate ()
                     {
                        if (r)
@@ -266,14 +265,14 @@ namespace AlwaysOnline.View
             else
             {
                 txtUpdate.Text = languageHelper.GetMutiLanguageText("Current Version");
-                txtVersion.Text = RegistryKeyHelper.GetVersion();
+                txtVersion.Text = RegistryHelper.GetVersion();
             }
             // Loaded can fire again whenever the control re-enters the visual tree, and each time
             // it starts another check thread.
             Dispatcher ui = Dispatcher.CurrentDispatcher;
             ThreadStart ths = delegate
                 {
-                    var r = Task.Run(() => { return WebDataProvidercs.GetIsUpdate(); }).Result;
+                    var r = Task.Run(() => { return WebDataProvider.GetIsUpdate(); }).Result;
                     ui.BeginInvoke(new Action(delegate ()
                     {
                         if (r)
@@ -284,7 +283,7 @@ namespace AlwaysOnline.View
                         else
                         {
                             txtUpdate.Text = languageHelper.GetMutiLanguageText("Current Version");
-                            txtVersion.Text = RegistryKeyHelper.GetVersion();
+                            txtVersion.Text = RegistryHelper.GetVersion();
                         }
                     }), DispatcherPriority.Normal);
 

@@ -1,4 +1,3 @@
-using AlwaysOnline.Config;
 using AlwaysOnline.Manage;
 using AlwaysOnline.Model;
 using AlwaysOnline.Utils;

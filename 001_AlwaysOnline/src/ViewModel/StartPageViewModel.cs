@@ -242,7 +242,7 @@ namespace AlwaysOnline.ViewModel
 
                         //更新检查
                         #region 检查文件是否有更新
-                        if (WebDataProvidercs.GetIsUpdate() == true)
+                        if (WebDataProvider.GetIsUpdate() == true)
                         {
                             System.Threading.ManualResetEvent finish = new System.Threading.ManualResetEvent(false);//判断是否完成任务，不包含更新收到后的任何操作
                             App.Current.Dispatcher.BeginInvoke(new Action(delegate
