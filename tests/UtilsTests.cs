@@ -104,5 +104,30 @@ namespace AlwaysOnline.Tests
                 Assert.Contains(server.Requests, r => r.StartsWith("/activitycard.xhtml?iccid=1&deviceid=2&st=3&s="));
             }
         }
+
+        [Fact]
+        public void Product_ads_cache_written_by_the_helper_reads_back_as_the_main_program_reads_it()
+        {
+            LocalServer server = null;
+            server = new LocalServer((req, resp) =>
+            {
+                if (req.Url.AbsolutePath.EndsWith(".jpg")) return new byte[] { 9, 8, 7 };
+                return Encoding.UTF8.GetBytes("{\"retCode\":\"1\",\"productAds\":[{\"displayTag\":\"12\",\"pictureUrl\":\""
+                    + server.BaseUrl + "img/banner.jpg\",\"pictureLinkUrl\":\"http://127.0.0.1/offer\"}]}");
+            });
+            using (server)
+            {
+                WebSyncHelper.BaseURL_NEW = server.BaseUrl;
+                string config = dir + Path.DirectorySeparatorChar, images = Path.Combine(dir, "Icon");
+
+                FindProductADsHelper.UpdateProductADsInfo(config, images, "1", "2", "3", "");
+
+                var cached = ConvertorHelper.ReadFromXml<ProductADsInfo>(config + "ProductADs.xml") as ProductADsInfo;
+                Assert.Equal("12", cached.productAds[0].displayTag);
+                Assert.Equal("http://127.0.0.1/offer", cached.productAds[0].pictureLinkUrl);
+                Assert.Equal(new byte[] { 9, 8, 7 }, File.ReadAllBytes(Path.Combine(images, "banner.jpg")));
+                Assert.Contains("/findProductADs/queryList", server.Requests);
+            }
+        }
     }
 }

@@ -122,7 +122,7 @@ namespace AlwaysOnline.Manage
         }
 
         /// <summary>
-        /// The first read loads the cached Preferential.xml, not filtered by card type, then starts
+        /// The first read loads the cached ProductADs.xml, not filtered by card type, then starts
         /// a refresh. Later reads return the same instance.
         /// </summary>
         public static ObservableCollection<ADsInfo> ProductADsInfoList
@@ -131,7 +131,7 @@ namespace AlwaysOnline.Manage
             {
                 if (_productADsInfoList == null)
                 {
-                    ProductADsInfo tmpPInfo = ConvertorHelper.ReadFromXml<ProductADsInfo>(Global.ConfigPath + "Preferential.xml") as ProductADsInfo;
+                    ProductADsInfo tmpPInfo = ConvertorHelper.ReadFromXml<ProductADsInfo>(Global.ConfigPath + "ProductADs.xml") as ProductADsInfo;
                     if (tmpPInfo != null && tmpPInfo.productAds != null && tmpPInfo.productAds.Count > 0)
                     {
                        

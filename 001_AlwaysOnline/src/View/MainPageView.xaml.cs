@@ -33,6 +33,7 @@ namespace AlwaysOnline.View
             // The view model is a shared instance. Init receives this view before Loaded has set
             // the texts or created the tip timer.
             this.DataContext = MainPageViewModel.Instance;
+            System.Windows.Media.Animation.Storyboard.SetTarget(((System.Windows.Media.Animation.Storyboard)Resources["CheckPlanStoryboard"]).Children[0], imgCheckPlan);
             MainPageViewModel.Instance.Init(this);
             cbxShow.Checked += cbxShow_Checked;
             cbxShow.Unchecked += cbxShow_Unchecked;

@@ -479,6 +479,36 @@ namespace AlwaysOnline.ViewModel
         {
             ThreadStart starter = delegate
             {
+                apnHelper.simMobileBroadbandObject.ConnectCompleteCallBack += new SIMMobileBroadbandObject.ConnectComplete(delegate(int status)
+                {
+                    // The handler acts only while a connect is pending. A completion that arrives
+                    // after the state has gone back to Def is ignored, and a non-zero status turns
+                    // the link into ConnectFail with the disconnected tip.
+                    if (Global.ApnConnectState == ApnConnectState.OnConnecting)
+                    {
+                        if (status != 0)
+                        {
+                            LogHelper.WriteLog("Global.ApnConnectState:" + Global.ApnConnectState.ToString());
+                            LogHelper.WriteLog("status:" + status.ToString());
+                            LogHelper.WriteLog("回调网络状态不为Def,status!=0时显示连接状态");
+                            ShowErrorTip();
+                            ConnectState = ServerConnectState.ConnectFail;
+                        }
+                        Global.ApnConnectState = ApnConnectState.Def;
+                        _waitConnectHandle.Set();
+                    }
+                });
+                apnHelper.simMobileBroadbandObject.DisconnectCompleteCallBack += new SIMMobileBroadbandObject.DisconnectComplete(delegate(int status)
+                {
+                    // A disconnect completion counts only while a disconnect is pending.
+                    // DisConnectAPN, OpenInternet and CloseInternet(true) are the places that set
+                    // OnDisConnecting.
+                    if (Global.ApnConnectState == ApnConnectState.OnDisConnecting)
+                    {
+                        Global.ApnConnectState = ApnConnectState.Def;
+                        _waitDisConnectHandle.Set();
+                    }
+                });
                 try
                 {
                     // This subscribes again on every Init call. The handler only starts or stops
@@ -912,36 +942,6 @@ namespace AlwaysOnline.ViewModel
                     Describe = languageHelper.GetMutiLanguageText("ErrorGetStatus");
                     return;
                 }
-                apnHelper.simMobileBroadbandObject.ConnectCompleteCallBack += new SIMMobileBroadbandObject.ConnectComplete(delegate(int status)
-                {
-                    // The handler acts only while a connect is pending. A completion that arrives
-                    // after the state has gone back to Def is ignored, and a non-zero status turns
-                    // the link into ConnectFail with the disconnected tip.
-                    if (Global.ApnConnectState == ApnConnectState.OnConnecting)
-                    {
-                        if (status != 0)
-                        {
-                            LogHelper.WriteLog("Global.ApnConnectState:" + Global.ApnConnectState.ToString());
-                            LogHelper.WriteLog("status:" + status.ToString());
-                            LogHelper.WriteLog("回调网络状态不为Def,status!=0时显示连接状态");
-                            ShowErrorTip();
-                            ConnectState = ServerConnectState.ConnectFail;
-                        }
-                        Global.ApnConnectState = ApnConnectState.Def;
-                        _waitConnectHandle.Set();
-                    }
-                });
-                apnHelper.simMobileBroadbandObject.DisconnectCompleteCallBack += new SIMMobileBroadbandObject.DisconnectComplete(delegate(int status)
-                {
-                    // A disconnect completion counts only while a disconnect is pending.
-                    // DisConnectAPN, OpenInternet and CloseInternet(true) are the places that set
-                    // OnDisConnecting.
-                    if (Global.ApnConnectState == ApnConnectState.OnDisConnecting)
-                    {
-                        Global.ApnConnectState = ApnConnectState.Def;
-                        _waitDisConnectHandle.Set();
-                    }
-                });
             };
             new Thread(starter) { IsBackground = true }.Start();
         }
