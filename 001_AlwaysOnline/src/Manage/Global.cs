@@ -135,6 +135,28 @@ namespace AlwaysOnline.Manage
         }
 
         /// <summary>
+        /// 在后台从服务器查询列表，有结果时在界面线程替换列表内容
+        /// </summary>
+        public static void RefreshList<T>(System.Collections.ObjectModel.ObservableCollection<T> list, Func<System.Collections.Generic.IEnumerable<T>> query)
+        {
+            System.Threading.ThreadPool.QueueUserWorkItem(action =>
+            {
+                var items = query();
+                if (items != null)
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        list.Clear();
+                        foreach (T item in items)
+                        {
+                            list.Add(item);
+                        }
+                    }), DispatcherPriority.Normal);
+                }
+            });
+        }
+
+        /// <summary>
         /// 保存登录信息
         /// </summary>
         public static void SaveUserinfo()

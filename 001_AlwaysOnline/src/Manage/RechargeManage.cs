@@ -1,10 +1,6 @@
 using AlwaysOnline.Model;
 using AlwaysOnline.Utils;
-using System;
 using System.Collections.ObjectModel;
-using System.Threading;
-using System.Windows;
-using System.Windows.Threading;
 
 namespace AlwaysOnline.Manage
 {
@@ -21,29 +17,14 @@ namespace AlwaysOnline.Manage
             {
                 GoodsQueryInfo tmpInfo = ConvertorHelper.ReadFromXml<GoodsQueryInfo>(Global.ConfigPath + "GoodsQuery.xml") as GoodsQueryInfo;
                 _goodList = tmpInfo != null && tmpInfo.info != null ? tmpInfo.info : new ObservableCollection<GoodInfo>();
-                UpdateGoodInfo();
+                Global.RefreshList(_goodList, () =>
+                {
+                    var info = RechargeHelper.UpdateGoodsQueryInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,
+                         InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token, "");
+                    return info == null ? null : info.info;
+                });
             }
             return _goodList;
-        }
-
-        public static void UpdateGoodInfo()
-        {
-            ThreadPool.QueueUserWorkItem(action =>
-            {
-                var tmpInfo = RechargeHelper.UpdateGoodsQueryInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,
-                     InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token, "");
-                if (tmpInfo != null && tmpInfo.info != null)
-                {
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        _goodList.Clear();
-                        foreach (var good in tmpInfo.info)
-                        {
-                            _goodList.Add(good);
-                        }
-                    }), DispatcherPriority.Normal);
-                }
-            });
         }
     }
 }

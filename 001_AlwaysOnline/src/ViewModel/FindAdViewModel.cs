@@ -1,11 +1,7 @@
 using AlwaysOnline.Manage;
 using AlwaysOnline.Model;
 using AlwaysOnline.Utils;
-using System;
 using System.Collections.ObjectModel;
-using System.Threading;
-using System.Windows;
-using System.Windows.Threading;
 
 namespace AlwaysOnline.ViewModel
 {
@@ -33,26 +29,11 @@ namespace AlwaysOnline.ViewModel
         {
             FindAdInfo tmpInfo = ConvertorHelper.ReadFromXml<FindAdInfo>(Global.ConfigPath + "FindAd.xml") as FindAdInfo;
             AdList = tmpInfo != null && tmpInfo.info != null ? tmpInfo.info : new ObservableCollection<AdInfo>();
-            UpdateAdList();
-        }
-
-        public void UpdateAdList()
-        {
-            ThreadPool.QueueUserWorkItem(action =>
+            Global.RefreshList(AdList, () =>
             {
-                var tmpInfo = FindAdHelper.UpdateFindAdInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,
+                var info = FindAdHelper.UpdateFindAdInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,
                      InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token, "");
-                if (tmpInfo != null && tmpInfo.info != null)
-                {
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        AdList.Clear();
-                        foreach (var ad in tmpInfo.info)
-                        {
-                            AdList.Add(ad);
-                        }
-                    }), DispatcherPriority.Normal);
-                }
+                return info == null ? null : info.info;
             });
         }
     }
