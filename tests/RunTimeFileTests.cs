@@ -26,7 +26,9 @@ namespace AlwaysOnline.Tests
 
             Assert.All(keys, key => Assert.False(string.IsNullOrEmpty(texts.ContainsKey(key) ? texts[key] : null), key));
             var language = new LanguageHelper(languageDir);
-            Assert.Equal("AlwaysOnline", language.GetMutiLanguageText(LanguageKeys.Application_Name));
+            // PopupWindow shows this title; it must differ from the hidden main window's "AlwaysOnline",
+            // which App finds by title to send it "Show" and the close message.
+            Assert.Equal("Always Online", language.GetMutiLanguageText(LanguageKeys.Application_Name));
             Assert.Contains("%s", language.GetMutiLanguageText(LanguageKeys.RemainingTraffic));
             Assert.Contains("%m", language.GetMutiLanguageText("Traffic information mobile info"));
         }
