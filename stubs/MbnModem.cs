@@ -247,12 +247,8 @@ namespace Microsoft.MBN
             }
             requestID = SimulatedModem.NextRequestId();
             uint id = requestID;
-            SimulatedModem.ActivationState = MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATING;
-            ConnectionPoints.Raise<IMbnConnectionEvents>(s => s.OnConnectStateChange(this));
-            SimulatedModem.ConnectedProfileXml = strProfile;
-            SimulatedModem.ActivationState = MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATED;
-            ConnectionPoints.Raise<IMbnConnectionEvents>(s => s.OnConnectStateChange(this));
-            ConnectionPoints.Raise<IMbnConnectionEvents>(s => s.OnConnectComplete(this, id, 0));
+            ChangeConnection(MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATING, MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATED, strProfile,
+                s => s.OnConnectComplete(this, id, 0));
         }
 
         public void Disconnect(out uint requestID)
@@ -260,12 +256,19 @@ namespace Microsoft.MBN
             SimulatedModem.RequireDevice();
             requestID = SimulatedModem.NextRequestId();
             uint id = requestID;
-            SimulatedModem.ActivationState = MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_DEACTIVATING;
+            ChangeConnection(MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_DEACTIVATING, MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_DEACTIVATED, "",
+                s => s.OnDisconnectComplete(this, id, 0));
+        }
+
+        /// <summary>Passes through the transitional state to the final one, telling the connection sinks at each step.</summary>
+        private void ChangeConnection(MBN_ACTIVATION_STATE passing, MBN_ACTIVATION_STATE final, string profileXml, Action<IMbnConnectionEvents> complete)
+        {
+            SimulatedModem.ActivationState = passing;
             ConnectionPoints.Raise<IMbnConnectionEvents>(s => s.OnConnectStateChange(this));
-            SimulatedModem.ConnectedProfileXml = "";
-            SimulatedModem.ActivationState = MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_DEACTIVATED;
+            SimulatedModem.ConnectedProfileXml = profileXml;
+            SimulatedModem.ActivationState = final;
             ConnectionPoints.Raise<IMbnConnectionEvents>(s => s.OnConnectStateChange(this));
-            ConnectionPoints.Raise<IMbnConnectionEvents>(s => s.OnDisconnectComplete(this, id, 0));
+            ConnectionPoints.Raise<IMbnConnectionEvents>(complete);
         }
     }
 }
