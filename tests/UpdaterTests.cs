@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace AlwaysOnline.Tests
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "ao-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         private readonly byte[] package = Enumerable.Range(0, 300 * 1024).Select(i => (byte)(i * 7)).ToArray();
+        private readonly List<string> ranges = new List<string>();
 
         public UpdaterTests()
         {
@@ -43,6 +45,7 @@ namespace AlwaysOnline.Tests
             return new LocalServer((req, resp) =>
             {
                 string range = req.Headers["Range"];
+                lock (ranges) ranges.Add(range);
                 if (range == null) return package;
                 int from = int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
                 resp.StatusCode = 206;
@@ -127,6 +130,7 @@ namespace AlwaysOnline.Tests
                 var download = new Download { FileName = "part.zip", DownLoadUrl = server.BaseUrl + "part.zip", SHA256 = Sha256(package) };
 
                 Assert.True(RunDownload(download));
+                Assert.Equal(new[] { "bytes=" + 100 * 1024 + "-" }, ranges);
                 Assert.Equal(package, File.ReadAllBytes(dir + "part.zip"));
                 Assert.Equal(package.Length, download.TotalBytes);
             }

@@ -12,13 +12,17 @@ namespace AlwaysOnlineUpdate.UI
         public NewVersionExistWindow()
         {
             InitializeComponent();
-            MainWinHelper.SetMainWinPositionRightBottom(this);
             LanguageHelper lan = new LanguageHelper(LanguageHelper.LanguagePath);
             tbTitle.Text = lan.GetMutiLanguageText("Update Title New Version");
             tbNewVersion.Text = lan.GetMutiLanguageText("Update text find new version") + " " + GlobalVar.UpdateVersion;
             tbUpdateContent.Text = GlobalVar.UpdateContent;
             btnCancel.Content = lan.GetMutiLanguageText("Update Btn Reminder me later");
             btnEnter.Content = lan.GetMutiLanguageText("Update Btn Download and Install");
+            // Without the ask-update flag the user cannot postpone: only download remains.
+            if (WebDataProvider.IsAskUpdate == false)
+            {
+                btnCancel.Visibility = Visibility.Collapsed;
+            }
             btnCancel.Click += (sender, e) => MainWinHelper.ShutdownWindow();
             btnEnter.Click += (sender, e) =>
             {
