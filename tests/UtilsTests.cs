@@ -47,6 +47,14 @@ namespace AlwaysOnline.Tests
         }
 
         [Fact]
+        public void GetSerialNo_writes_a_serial_exactly_when_it_reports_one()
+        {
+            // Windows reads the BIOS serial; Mono has no WMI, so there it must report false and write nothing.
+            var serial = new StringBuilder();
+            Assert.Equal(SNHelper.GetSerialNo(serial), serial.Length > 0);
+        }
+
+        [Fact]
         public void LanguageHelper_reads_texts_and_returns_key_when_missing()
         {
             string lanDir = Path.Combine(dir, "Language") + Path.DirectorySeparatorChar;

@@ -25,7 +25,9 @@ namespace AlwaysOnline.Utils
             {
                 context.DrawRectangle(Brushes.White, null, new Rect(0, 0, width, height));
                 context.PushTransform(new ScaleTransform(scale, scale));
-                context.DrawRectangle(new VisualBrush(element), null, new Rect(0, 0, element.ActualWidth, element.ActualHeight));
+                // The brush shows the element's own box, not the bounds of what it draws, so nothing is stretched.
+                VisualBrush brush = new VisualBrush(element) { Viewbox = new Rect(0, 0, element.ActualWidth, element.ActualHeight), ViewboxUnits = BrushMappingMode.Absolute };
+                context.DrawRectangle(brush, null, new Rect(0, 0, element.ActualWidth, element.ActualHeight));
             }
             RenderTargetBitmap bitmap = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
             bitmap.Render(visual);

@@ -61,6 +61,7 @@ namespace AlwaysOnline.Manage
             // per-user copy read above.
             UserInfo loginUserTmp = ConvertorHelper.ReadFromXml<UserInfo>(AppDomain.CurrentDomain.BaseDirectory + "Resources\\Config" + "\\" + "User.xml") as UserInfo;
             WebSyncHelper.BaseURL_NEW = loginUserTmp.Url;
+            WebSyncHelper.BaseURL = loginUserTmp.Url;
             #endregion
         }
 
