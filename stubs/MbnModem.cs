@@ -235,16 +235,7 @@ namespace Microsoft.MBN
             SimulatedModem.RequireSim();
             if (SimulatedModem.SoftwareRadioState == MBN_RADIO.MBN_RADIO_OFF || SimulatedModem.HardwareRadioState == MBN_RADIO.MBN_RADIO_OFF)
                 throw new COMException("The radio is off", unchecked((int)0x80070015));
-            if (connectionMode == MBN_CONNECTION_MODE.MBN_CONNECTION_MODE_PROFILE)
-            {
-                lock (SimulatedModem.Profiles)
-                    if (!SimulatedModem.Profiles.TryGetValue(strProfile, out strProfile))
-                        throw new COMException("The connection profile is not present", unchecked((int)0x80070490));
-            }
-            else
-            {
-                SimulatedModem.ProfileName(strProfile);
-            }
+            SimulatedModem.ProfileName(strProfile);
             requestID = SimulatedModem.NextRequestId();
             uint id = requestID;
             ChangeConnection(MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATING, MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATED, strProfile,

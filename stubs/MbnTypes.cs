@@ -26,7 +26,6 @@ namespace Microsoft.MBN
 
     public enum MBN_CONNECTION_MODE
     {
-        MBN_CONNECTION_MODE_PROFILE,
         MBN_CONNECTION_MODE_TMP_PROFILE
     }
 

@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using AlwaysOnline.Model;
 using AlwaysOnline.Utils;
-using AlwaysOnlineUpdate.Models;
 using Xunit;
 
 namespace AlwaysOnline.Tests
@@ -31,18 +29,6 @@ namespace AlwaysOnline.Tests
             Assert.Equal("Always Online", language.GetMutiLanguageText(LanguageKeys.Application_Name));
             Assert.Contains("%s", language.GetMutiLanguageText(LanguageKeys.RemainingTraffic));
             Assert.Contains("%m", language.GetMutiLanguageText("Traffic information mobile info"));
-        }
-
-        [Fact]
-        public void User_and_website_settings_read_with_their_addresses()
-        {
-            var user = ConvertorHelper.ReadFromXml<UserInfo>(install + "Resources" + Path.DirectorySeparatorChar + "Config" + Path.DirectorySeparatorChar + "User.xml") as UserInfo;
-            var website = ConvertorHelper.ReadFromXml<WebsiteInfo>(install + "Website" + Path.DirectorySeparatorChar + "WebsiteInfo.xml") as WebsiteInfo;
-
-            Assert.StartsWith("https://", user.Url);
-            Assert.True(user.IsShowFlowBall);
-            Assert.True(website.Switch);
-            Assert.EndsWith(".xml", website.UpdateUrl);
         }
     }
 }

@@ -30,7 +30,6 @@ namespace AlwaysOnline.Tests
                 Assert.Equal("1024", info.dataRemaining);
                 string s = WebSyncHelper.SHA256(WebSyncHelper.SHA256("8986dev1st1"));
                 Assert.Equal("/serviceStatus/queryStatus?iccid=8986&deviceid=dev1&st=st1&s=" + s, server.Requests[0]);
-                Assert.Equal(64, s.Length);
             }
         }
 

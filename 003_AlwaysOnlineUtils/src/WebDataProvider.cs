@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Text;
-using System.Xml;
 using System.Xml.Linq;
 
 namespace AlwaysOnline.Utils
@@ -56,7 +55,7 @@ namespace AlwaysOnline.Utils
                 {
                     xml = client.DownloadString(website.UpdateUrl);
                 }
-                XElement root = XDocument.Load(XmlReader.Create(new StringReader(xml), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })).Root;
+                XElement root = XDocument.Parse(xml).Root;
                 Func<string, string> value = name => (string)root.Element(name) ?? string.Empty;
 
                 download = new Download

@@ -8,26 +8,18 @@ namespace SIMMobileBroadbandLibrary
     public class SIMLog
     {
         /// <summary>
-        /// 是否写日志
-        /// </summary>
-        public static bool isWriteLog = true;
-
-        /// <summary>
         /// 记录日志，写入失败时不抛出
         /// </summary>
         /// <param name="strLogContent"></param>
         public static void Log(string strLogContent)
         {
-            if (isWriteLog == true)
+            try
             {
-                try
-                {
-                    System.IO.File.AppendAllText(Environment.GetEnvironmentVariable("SystemDrive") + @"\ProgramData" + "\\SIMMobileBroadbandLibrarylog.txt", strLogContent + " | " + DateTime.Now.ToString() + " " + DateTime.Now.Millisecond.ToString() + Environment.NewLine);
-                }
-                catch
-                {
+                System.IO.File.AppendAllText(Environment.GetEnvironmentVariable("SystemDrive") + @"\ProgramData" + "\\SIMMobileBroadbandLibrarylog.txt", strLogContent + " | " + DateTime.Now.ToString() + " " + DateTime.Now.Millisecond.ToString() + Environment.NewLine);
+            }
+            catch
+            {
 
-                }
             }
         }
     }
