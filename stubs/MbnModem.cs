@@ -125,10 +125,9 @@ namespace Microsoft.MBN
     {
         public IMbnConnectionProfile GetConnectionProfile(IMbnInterface mbnInterface, string profileName)
         {
-            lock (SimulatedModem.Profiles)
-                if (!SimulatedModem.Profiles.ContainsKey(profileName))
-                    throw new COMException("The connection profile is not present", unchecked((int)0x80070490));
-            return new ConnectionProfile(profileName);
+            var profile = new ConnectionProfile(profileName);
+            profile.GetProfileXmlData();
+            return profile;
         }
 
         public IMbnConnectionProfile[] GetConnectionProfiles(IMbnInterface mbnInterface)
