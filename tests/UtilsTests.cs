@@ -136,5 +136,30 @@ namespace AlwaysOnline.Tests
                 Assert.Contains("/findProductADs/queryList", server.Requests);
             }
         }
+
+        [Fact]
+        public void Recharge_goods_are_cached_with_their_images_as_RechargeManage_reads_them()
+        {
+            LocalServer server = null;
+            server = new LocalServer((req, resp) =>
+            {
+                if (req.Url.AbsolutePath.EndsWith(".png")) return new byte[] { 4, 5, 6 };
+                return Encoding.UTF8.GetBytes("{\"retCode\":\"0\",\"info\":[{\"goodId\":\"g1\",\"goodUrlImg\":\""
+                    + server.BaseUrl + "goods/g1.png\",\"goodsName\":\"1GB\",\"goodPrice\":\"10\"}]}");
+            });
+            using (server)
+            {
+                WebSyncHelper.BaseURL_NEW = server.BaseUrl;
+                string config = dir + Path.DirectorySeparatorChar, images = Path.Combine(dir, "Icon");
+
+                RechargeHelper.UpdateGoodsQueryInfo(config, images, "1", "2", "3", "");
+
+                var cached = ConvertorHelper.ReadFromXml<GoodsQueryInfo>(config + "GoodsQuery.xml") as GoodsQueryInfo;
+                Assert.Equal("g1", cached.info[0].goodId);
+                Assert.Equal("10", cached.info[0].goodPrice);
+                Assert.Equal(new byte[] { 4, 5, 6 }, File.ReadAllBytes(Path.Combine(images, "g1.png")));
+                Assert.Contains("/querygoods/querygoods?iccid=1", server.Requests);
+            }
+        }
     }
 }
