@@ -43,6 +43,9 @@ namespace AlwaysOnline.Tests
             }
             WebSyncHelper.BaseURL_NEW = "http://127.0.0.1:1/";
             Assert.Null(WebSyncHelper.AliveCheck("1", "2"));
+            var status = System.Net.HttpStatusCode.OK;
+            Assert.Equal("", WebSyncHelper.SendPost("http://127.0.0.1:1/", "", ref status));
+            Assert.NotEqual(System.Net.HttpStatusCode.OK, status);
         }
 
         [Fact]
@@ -118,9 +121,11 @@ namespace AlwaysOnline.Tests
             LocalServer server = null;
             server = new LocalServer((req, resp) =>
             {
+                if (req.Url.AbsolutePath.EndsWith("chunked.jpg")) return Chunked(resp, new byte[] { 6, 5 });
                 if (req.Url.AbsolutePath.EndsWith(".jpg")) return new byte[] { 9, 8, 7 };
                 return Encoding.UTF8.GetBytes("{\"retCode\":\"1\",\"productAds\":[{\"displayTag\":\"12\",\"pictureUrl\":\""
-                    + server.BaseUrl + "img/banner.jpg\",\"pictureLinkUrl\":\"http://127.0.0.1/offer\"}]}");
+                    + server.BaseUrl + "img/banner.jpg\",\"pictureLinkUrl\":\"http://127.0.0.1/offer\"},{\"displayTag\":\"21\",\"pictureUrl\":\""
+                    + server.BaseUrl + "img/chunked.jpg\"}]}");
             });
             using (server)
             {
@@ -133,7 +138,39 @@ namespace AlwaysOnline.Tests
                 Assert.Equal("12", cached.productAds[0].displayTag);
                 Assert.Equal("http://127.0.0.1/offer", cached.productAds[0].pictureLinkUrl);
                 Assert.Equal(new byte[] { 9, 8, 7 }, File.ReadAllBytes(Path.Combine(images, "banner.jpg")));
+                Assert.Equal(new byte[] { 6, 5 }, File.ReadAllBytes(Path.Combine(images, "chunked.jpg")));
                 Assert.Contains("/findProductADs/queryList", server.Requests);
+            }
+        }
+
+        /// <summary>Sends the body without a length, as a chunked reply does.</summary>
+        private static byte[] Chunked(System.Net.HttpListenerResponse resp, byte[] body)
+        {
+            resp.SendChunked = true;
+            resp.OutputStream.Write(body, 0, body.Length);
+            return null;
+        }
+
+        [Fact]
+        public void Find_ads_are_cached_with_their_images_as_FindAdViewModel_reads_them()
+        {
+            LocalServer server = null;
+            server = new LocalServer((req, resp) =>
+            {
+                if (req.Url.AbsolutePath.EndsWith(".png")) return Chunked(resp, new byte[] { 3, 1, 4 });
+                return Encoding.UTF8.GetBytes("{\"retCode\":\"0\",\"info\":[{\"imgUrl\":\"" + server.BaseUrl + "ad/a1.png\",\"adName\":\"Music\"}]}");
+            });
+            using (server)
+            {
+                WebSyncHelper.BaseURL_NEW = server.BaseUrl;
+                string config = dir + Path.DirectorySeparatorChar, images = Path.Combine(dir, "Icon");
+
+                FindAdHelper.UpdateFindAdInfo(config, images, "1", "2", "3", "");
+
+                var cached = ConvertorHelper.ReadFromXml<FindAdInfo>(config + "FindAd.xml") as FindAdInfo;
+                Assert.Equal("Music", cached.info[0].adName);
+                Assert.Equal(new byte[] { 3, 1, 4 }, File.ReadAllBytes(Path.Combine(images, "a1.png")));
+                Assert.StartsWith("/find/findserver?languageTag=", server.Requests[0]);
             }
         }
 

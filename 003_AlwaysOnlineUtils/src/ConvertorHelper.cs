@@ -77,12 +77,13 @@ namespace AlwaysOnline.Utils
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
-                Stream stream = new FileStream(varRevXmlString,
-                    FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-
-                T retObj = (T)serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
-                stream.Close();
-                return retObj;
+                using (Stream stream = new FileStream(varRevXmlString,
+                    FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    T retObj = (T)serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
+                    stream.Close();
+                    return retObj;
+                }
 
             }
             catch

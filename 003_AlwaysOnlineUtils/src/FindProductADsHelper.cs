@@ -57,7 +57,10 @@ namespace AlwaysOnline.Utils
                 Int64 TotalBytes = result.ContentLength;
                 Stream ReceiveStream = result.GetResponseStream();
                 StreamReader sr = new System.IO.StreamReader(ReceiveStream);
-                byte[] bytes = new byte[TotalBytes];
+                // 没有 Content-Length（如分块传输）时为 -1，读到流结束为止
+                MemoryStream whole = new MemoryStream();
+                if (TotalBytes < 0) ReceiveStream.CopyTo(whole);
+                byte[] bytes = TotalBytes < 0 ? whole.ToArray() : new byte[TotalBytes];
                 int startIndex = bytes.Length;
                 int ToatalBytes = 0;
                 int streamlength = 0;

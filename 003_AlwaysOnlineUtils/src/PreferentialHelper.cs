@@ -27,10 +27,10 @@ namespace AlwaysOnline.Utils
             {
                 try
                 {
-                    // Versions are compared as doubles, so "1.10" counts as 1.1 and is lower than
-                    // "1.9". Equal or older server data returns null and skips both download and
-                    // XML write.
-                    if (Double.Parse(pInfo.version) <= Double.Parse(version))
+                    // Versions are compared as doubles, read with "." as the decimal point whatever
+                    // the user's culture, so "1.10" counts as 1.1 and is lower than "1.9". Equal or
+                    // older server data returns null and skips both download and XML write.
+                    if (Double.Parse(pInfo.version, System.Globalization.CultureInfo.InvariantCulture) <= Double.Parse(version, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         return null;
                     }

@@ -43,17 +43,15 @@ namespace AlwaysOnline.Utils
             double width = w * scale;
             double height = h * scale;
 
-
-            // The position is computed from the unclamped width, so after the clamp below the
-            // window may not be exactly centred.
-            double topPos = System.Windows.SystemParameters.WorkArea.Top + ((System.Windows.SystemParameters.WorkArea.Height - height) / 2);
-            double leftPos = System.Windows.SystemParameters.WorkArea.Left + ((System.Windows.SystemParameters.WorkArea.Width - width) / 2);
-
-            // Only width is clamped to the screen; height can still exceed it.
+            // Only width is clamped to the screen; height can still exceed it. The clamp comes
+            // first so the position below centres the clamped width.
             if (width > sW)
             {
                 width = sW;
             }
+
+            double topPos = System.Windows.SystemParameters.WorkArea.Top + ((System.Windows.SystemParameters.WorkArea.Height - height) / 2);
+            double leftPos = System.Windows.SystemParameters.WorkArea.Left + ((System.Windows.SystemParameters.WorkArea.Width - width) / 2);
             win.Width = width;
             win.Height = height;
             win.Top = topPos;

@@ -462,6 +462,8 @@ namespace AlwaysOnline.Utils
             }
             catch
             {
+                // 未收到响应（超时、无法连接等）时不再报告 OK
+                status = HttpStatusCode.ServiceUnavailable;
                 return "";
             }
         }

@@ -156,8 +156,7 @@ namespace Evritra.Modern.Utilities.Services.Validation
             {
                 if (dwUnionChoice == UnionChoice.File)
                 {
-                    WINTRUST_FILE_INFO fileInfo = new WINTRUST_FILE_INFO();
-                    System.Runtime.InteropServices.Marshal.PtrToStructure(pInfoStruct, fileInfo);
+                    WINTRUST_FILE_INFO fileInfo = (WINTRUST_FILE_INFO)System.Runtime.InteropServices.Marshal.PtrToStructure(pInfoStruct, typeof(WINTRUST_FILE_INFO));
                     fileInfo.Dispose();
                     System.Runtime.InteropServices.Marshal.DestroyStructure(pInfoStruct, typeof(WINTRUST_FILE_INFO));
                 }
@@ -325,6 +324,7 @@ namespace Evritra.Modern.Utilities.Services.Validation
                     System.Runtime.InteropServices.Marshal.StructureToPtr(WINTRUST_ACTION_GENERIC_VERIFY_V2, pGuid, true);
                     System.Runtime.InteropServices.Marshal.StructureToPtr(data, pData, true);
                     lStatus = WinVerifyTrust(IntPtr.Zero, pGuid, pData);
+                    data.Dispose();
                     if (lStatus == 0)
                     {
                         trustStatus = TrustStatus.FileTrusted;
