@@ -54,17 +54,24 @@ namespace AlwaysOnline.Tests
             });
         }
 
-        private bool RunDownload(Download download)
+        private bool RunDownload(Download download, string folder = null)
+        {
+            return RunDownloads(folder ?? GlobalVar.RemarkFolder, download) == 1;
+        }
+
+        /// <summary>Starts the downloads together and returns how many completed.</summary>
+        private int RunDownloads(string folder, params Download[] downloads)
         {
             var done = new ManualResetEvent(false);
-            bool completed = false;
-            FileDownLoad.DelDownLoadCompleted onCompleted = d => { completed = true; done.Set(); };
-            FileDownLoad.DelError onError = d => done.Set();
+            int completed = 0, ended = 0;
+            FileDownLoad.DelDownLoadCompleted onCompleted = d => { Interlocked.Increment(ref completed); if (Interlocked.Increment(ref ended) == downloads.Length) done.Set(); };
+            FileDownLoad.DelError onError = d => { if (Interlocked.Increment(ref ended) == downloads.Length) done.Set(); };
             FileDownLoad.Instance.DownLoadCompleted += onCompleted;
             FileDownLoad.Instance.DownLoadError += onError;
             try
             {
-                FileDownLoad.Instance.Download(GlobalVar.RemarkFolder, download);
+                foreach (Download download in downloads)
+                    FileDownLoad.Instance.Download(folder, download);
                 Assert.True(done.WaitOne(20000));
                 return completed;
             }
@@ -114,6 +121,11 @@ namespace AlwaysOnline.Tests
                 Assert.Equal(100d, good.DownloadPercentage);
                 Assert.Equal(package, File.ReadAllBytes(dir + "good.zip"));
 
+                string other = dir + "other" + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(other);
+                File.WriteAllBytes(other + "kept.zip", package);
+                Assert.True(RunDownload(new Download { FileName = "kept.zip", SHA256 = Sha256(package) }, other));
+
                 var bad = new Download { FileName = "bad.zip", DownLoadUrl = server.BaseUrl + "bad.zip", SHA256 = Sha256(new byte[1]) };
                 Assert.False(RunDownload(bad));
                 Assert.False(bad.IsCompleted);
@@ -133,6 +145,37 @@ namespace AlwaysOnline.Tests
                 Assert.Equal(new[] { "bytes=" + 100 * 1024 + "-" }, ranges);
                 Assert.Equal(package, File.ReadAllBytes(dir + "part.zip"));
                 Assert.Equal(package.Length, download.TotalBytes);
+            }
+        }
+
+        [Fact]
+        public void FileDownLoad_completes_a_reply_sent_without_a_length()
+        {
+            using (var server = new LocalServer((req, resp) =>
+            {
+                resp.SendChunked = true;
+                resp.OutputStream.Write(package, 0, package.Length);
+                return null;
+            }))
+            {
+                var download = new Download { FileName = "chunked.zip", DownLoadUrl = server.BaseUrl + "chunked.zip", SHA256 = Sha256(package) };
+
+                Assert.True(RunDownload(download));
+                Assert.Equal(package, File.ReadAllBytes(dir + "chunked.zip"));
+            }
+        }
+
+        [Fact]
+        public void FileDownLoad_runs_two_downloads_at_once_each_into_its_own_file()
+        {
+            using (var server = PackageServer())
+            {
+                var first = new Download { FileName = "first.zip", DownLoadUrl = server.BaseUrl + "first.zip", SHA256 = Sha256(package) };
+                var second = new Download { FileName = "second.zip", DownLoadUrl = server.BaseUrl + "second.zip", SHA256 = Sha256(package) };
+
+                Assert.Equal(2, RunDownloads(GlobalVar.RemarkFolder, first, second));
+                Assert.Equal(package, File.ReadAllBytes(dir + "first.zip"));
+                Assert.Equal(package, File.ReadAllBytes(dir + "second.zip"));
             }
         }
 

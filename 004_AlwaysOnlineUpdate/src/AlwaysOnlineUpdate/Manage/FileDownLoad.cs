@@ -29,8 +29,6 @@ namespace AlwaysOnlineUpdate.Manage
         private long downloadedBytes = 0;
         public delegate void DelProgress(Download downLoad);
 
-        private FileStream writer;
-
         public event DelProgress GetProgress;
         public void ctr_GetProgress(Download downLoad)
         {
@@ -69,7 +67,7 @@ namespace AlwaysOnlineUpdate.Manage
             // A file already on disk whose hash matches completes without sending any request.
             if (File.Exists(varDirectory + download.FileName))
             {
-                string SHA256 = WebDataProvider.GetSHA256HashFromFile(GlobalVar.RemarkFolder + download.FileName);
+                string SHA256 = WebDataProvider.GetSHA256HashFromFile(varDirectory + download.FileName);
                 LogHelper.WriteLog("文件的SHA256:" + SHA256);
                 LogHelper.WriteLog("服务器上的SHA256:" + download.SHA256);
                 if (download.SHA256 == SHA256)
@@ -92,6 +90,8 @@ namespace AlwaysOnlineUpdate.Manage
                 }
                 //文件检测
                 bool isTryOutFileStream = false;
+                // Each download keeps its own file stream, so two downloads never share one.
+                FileStream writer = null;
                 //设置参数
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(download.DownLoadUrl);
 
@@ -177,9 +177,11 @@ namespace AlwaysOnlineUpdate.Manage
                                             ctr_GetProgress(download);
 
                                         }
-                                        // Completion is judged by file length reaching TotalBytes.
-                                        // The hash is then checked before success is reported.
-                                        if (writer.Length == download.TotalBytes)
+                                        // Completion is judged by file length reaching TotalBytes, or
+                                        // by the end of the reply (a read of 0 bytes), as when the
+                                        // server sends no length. The hash is then checked before
+                                        // success is reported.
+                                        if (writer.Length == download.TotalBytes || bytesSize == 0)
                                         {
                                             download.IsDownloading = false;
                                             writer.Flush();
@@ -302,7 +304,7 @@ namespace AlwaysOnlineUpdate.Manage
         {
             if (TotalBytes > 1024 * 1024 * 1024) //GB
             {
-                TotalBytes = TotalBytes / 1048576.0;
+                TotalBytes = TotalBytes / 1073741824.0;
                 return string.Format("{0} GB", TotalBytes.ToString("0.00"));
             }
             else if (TotalBytes > 1024 * 1024) //MB

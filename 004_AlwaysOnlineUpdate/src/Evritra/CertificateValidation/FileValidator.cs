@@ -197,8 +197,7 @@ namespace Evritra.CertificateValidation
 
                 if (dwUnionChoice == UnionChoice.File)
                 {
-                    WINTRUST_FILE_INFO info = new WINTRUST_FILE_INFO();
-                    Marshal.PtrToStructure(this.pInfoStruct, info);
+                    WINTRUST_FILE_INFO info = (WINTRUST_FILE_INFO)Marshal.PtrToStructure(this.pInfoStruct, typeof(WINTRUST_FILE_INFO));
                     info.Dispose();
                     Marshal.DestroyStructure(this.pInfoStruct, typeof(WINTRUST_FILE_INFO));
                 }
@@ -387,6 +386,7 @@ namespace Evritra.CertificateValidation
                 Marshal.StructureToPtr(data, pData, true);
 
                 result = WinVerifyTrust(IntPtr.Zero, pGuid, pData);
+                data.Dispose();
                 if (result == 0)
                 {
                     trustStatus = TrustStatus.FileTrusted;
