@@ -94,11 +94,13 @@ namespace AlwaysOnlineUpdate.UI
         {
             if (!IsClosing)
             {
-                if (btnClose.Visibility == Visibility.Collapsed)
+                // The close button is set Hidden while installing, so any state but Visible blocks
+                // closing.
+                if (btnClose.Visibility != Visibility.Visible)
                 {
                     e.Cancel = true;
                 }
-                else if (btnCancel.Content.ToString() == languageHelper.GetMutiLanguageText("Update Btn Cancel"))
+                else if (btnCancel.Content.ToString() == languageHelper.GetMutiLanguageText("Update Btn Cancel") && GlobalVar.download.IsDownloading)
                 {
 
                     FileDownLoad.Instance.PauseDownload(GlobalVar.download);
@@ -110,8 +112,8 @@ namespace AlwaysOnlineUpdate.UI
                     {
                         string strFilePath0 = AppDomain.CurrentDomain.BaseDirectory + "AlwaysOnline.exe";
                         StartProcess.PlayEXE(strFilePath0, strFilePath0, "disconnect");
+                        // The window is already closing; calling Close here would throw.
                         IsClosing = true;
-                        Close();
                     }
                     else
                     {
@@ -127,7 +129,9 @@ namespace AlwaysOnlineUpdate.UI
         {
             if (Environment.TickCount - systickCount < 1500) { return; }
             systickCount = Environment.TickCount; ;
-            if (btnCancel.Content.ToString() == languageHelper.GetMutiLanguageText("Update Btn Cancel"))
+            // The caption stays "Cancel" after a finished install or a failed download, so the
+            // prompt is asked only while a download runs.
+            if (btnCancel.Content.ToString() == languageHelper.GetMutiLanguageText("Update Btn Cancel") && GlobalVar.download.IsDownloading)
             {
                 FileDownLoad.Instance.PauseDownload(GlobalVar.download);
                 PromptWin pw = new PromptWin();
