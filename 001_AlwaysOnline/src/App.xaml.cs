@@ -93,6 +93,7 @@ namespace AlwaysOnline
                 cd.lpData = Marshal.AllocHGlobal(len);
                 Marshal.Copy(sarr, 0, cd.lpData, len);
                 var result = SendMessage(intPtr, Global.WM_COPYDATA, 0, ref cd);
+                Marshal.FreeHGlobal(cd.lpData);
             }
 
             string intStanceName = "MyCompany.AlwaysOnline";

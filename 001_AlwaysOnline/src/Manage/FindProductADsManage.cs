@@ -30,9 +30,12 @@ namespace AlwaysOnline.Manage
 
                 // While a refresh is running, including one still waiting for its dispatcher step,
                 // this call returns without starting another.
-                if (GetAdInfoUpdateStatus())
-                    return;
-                SetAdInfoUpdateStatus(true);
+                lock (updatingLock)
+                {
+                    if (GetAdInfoUpdateStatus())
+                        return;
+                    SetAdInfoUpdateStatus(true);
+                }
                 // Only the text after the first "||" in DeviceID is sent, e.g. "x||abc" sends
                 // "abc".
                 var tmpPInfo = FindProductADsHelper.UpdateProductADsInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,

@@ -88,10 +88,13 @@ namespace AlwaysOnline.Manage
                                 keyMonitor.Stop();
                                 keyMonitor = null;
                             }
+                            rekey.Close();
                         }
                     });
                 keyMonitor.Start();
             }
+            else
+                key.Close();
             LanguageHelper language = new LanguageHelper(LanguageHelper.LanguagePath);
             int status = EvritraSDKHelper.GetAlwaysOnlineLogin(language.GetMutiLanguageText("WelcomeEvritraID"), language.GetMutiLanguageText("WelcomeEvritraIDUseragreement"));
             if (status == -1)
@@ -114,6 +117,7 @@ namespace AlwaysOnline.Manage
             else if (loginStatus == 1)
             {
                 ManualResetEvent finish = new ManualResetEvent(false);
+                bool trusted = false;
                 ThreadPool.QueueUserWorkItem(action =>
                 {
                     LogHelper.WriteLog("初始化登录");
@@ -123,6 +127,7 @@ namespace AlwaysOnline.Manage
                     if (EvritraSDKHelper.GetAlwaysOnlineGetUserNameStr(strUserName) == -1)//信任签名验证不通过
                     {
                         Global.TrustFailedCloseWindow();
+                        finish.Set();
                     }
                     else
                     {
@@ -136,6 +141,7 @@ namespace AlwaysOnline.Manage
                             if (EvritraSDKHelper.GetAlwaysOnlineGetST(stTmp) == -1)//信任签名验证不通过
                             {
                                 Global.TrustFailedCloseWindow();
+                                finish.Set();
                                 return;
                             }
                             LogHelper.WriteLog("接口获取ST完成");
@@ -143,11 +149,15 @@ namespace AlwaysOnline.Manage
                             InstanceBridge.Instance.LoginUser.Token = stTmp.ToString();
                         }
                         InstanceBridge.Instance.LoginUser.UserName = strUserName.ToString();
+                        trusted = true;
                         finish.Set();
                     }
                 });
-                // Blocks the calling thread until the worker has stored the user name and token.
+                // Blocks the calling thread until the worker has stored the user name and token,
+                // or has found the signature check failed, in which case no main window opens.
                 finish.WaitOne();
+                if (!trusted)
+                    return;
 
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {

@@ -25,10 +25,12 @@ namespace AlwaysOnline.Manage
             {
                 // Returns while a previous refresh is still downloading or waiting to apply its
                 // result.
-                if (GetPreferentialInfoUpdateStatus())
-                    return;
-
-                SetPreferentialInfoUpdateStatus(true);
+                lock (updatingLock)
+                {
+                    if (GetPreferentialInfoUpdateStatus())
+                        return;
+                    SetPreferentialInfoUpdateStatus(true);
+                }
                 var tmpPInfo = PreferentialHelper.UpdatePreferentialInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,
                      InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token,
                      InstanceBridge.Instance.PreferentialVersion);

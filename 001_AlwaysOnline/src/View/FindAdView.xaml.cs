@@ -56,7 +56,8 @@ namespace AlwaysOnline.View
                         break;
                     }
                 }
-                if (model != null)
+                // An ad whose image is not stored locally is treated as no ad.
+                if (model != null && !string.IsNullOrEmpty(model.pictureUrl) && System.IO.File.Exists(System.IO.Path.Combine(Global.ImagePath, System.IO.Path.GetFileName(model.pictureUrl))))
                 {
                     // 116 matches the row height in the XAML. Zero hides the banner row.
                     rADs.Height = new GridLength(116, GridUnitType.Pixel);

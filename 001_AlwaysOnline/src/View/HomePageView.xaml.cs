@@ -96,7 +96,10 @@ namespace AlwaysOnline.View
             this.btnCheckDetail.Content = languageHelper.GetMutiLanguageText("Check the details");
             this.tbNoDetail.Text = languageHelper.GetMutiLanguageText("No Data");
 
-            // Lists the current year and the five before it, newest first.
+            // Lists the current year and the five before it, newest first. Cleared first, since
+            // Loaded runs again each time the view is shown.
+            cbYears.Items.Clear();
+            cbMonths.Items.Clear();
             for (int i = 0; i < 6; i++)
             {
                 ComboBoxItem item = new ComboBoxItem();

@@ -334,6 +334,8 @@ namespace AlwaysOnline.View
 
         private void m_ShowTip_Tick(object sender, EventArgs e)
         {
+            // Stopped so the next tip's Start begins a full interval.
+            m_ShowTip.Stop();
             bdrTip.Visibility = Visibility.Hidden;
         }
 

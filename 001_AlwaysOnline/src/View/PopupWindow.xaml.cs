@@ -37,6 +37,7 @@ namespace AlwaysOnline.View
             this.Loaded += PopupWindow_Loaded;
             this.StateChanged += PopupWindow_StateChanged;
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            this.Closed += delegate { Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged; };
             this.Closing += PopupWindow_Closing;
         }
 

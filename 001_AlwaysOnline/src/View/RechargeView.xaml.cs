@@ -84,7 +84,7 @@ namespace AlwaysOnline.View
                 {
                     // The first ad whose displayTag has "1" as its second character is the one
                     // shown here.
-                    if (p.displayTag.Substring(1, 1) == "1")
+                    if (p.displayTag != null && p.displayTag.Length > 1 && p.displayTag.Substring(1, 1) == "1")
                     {
                         adsInfo = p;
 
@@ -92,7 +92,8 @@ namespace AlwaysOnline.View
                     }
                 }
 
-                if (adsInfo != null)
+                // An ad whose image is not stored locally is treated as no ad.
+                if (adsInfo != null && !string.IsNullOrEmpty(adsInfo.pictureUrl) && System.IO.File.Exists(System.IO.Path.Combine(Manage.Global.ImagePath, System.IO.Path.GetFileName(adsInfo.pictureUrl))))
                 {
                     // The ad row takes 116 px and the ICCID and package rows shrink. The total is
                     // 116+66+96 = 278 px, against 0+120+156 = 276 px without an ad.
@@ -190,10 +191,12 @@ namespace AlwaysOnline.View
             // Taken on the UI thread before the worker starts. Inside the worker,
             // CurrentDispatcher would give that thread's own dispatcher and not the UI one.
             Dispatcher _currentDispatcher = Dispatcher.CurrentDispatcher;
+            // The package chosen at the click, so clearing the selection meanwhile changes nothing.
+            GoodInfo goodInfo = _goodInfo;
             ThreadStart threadStart = new ThreadStart(delegate ()
             {
                 // The device ID sent is the text after the first "||", so "abc||xyz" gives "xyz".
-                goodsOrderInfo goodsOrderInfo = WebSyncHelper.GoodsOrder(Manage.InstanceBridge.Instance.ICCID, Manage.InstanceBridge.Instance.DeviceID.Substring(Manage.InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), Manage.InstanceBridge.Instance.LoginUser.Token, _goodInfo.goodId);
+                goodsOrderInfo goodsOrderInfo = WebSyncHelper.GoodsOrder(Manage.InstanceBridge.Instance.ICCID, Manage.InstanceBridge.Instance.DeviceID.Substring(Manage.InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), Manage.InstanceBridge.Instance.LoginUser.Token, goodInfo.goodId);
 
                 // The result is handled on the UI thread, because popups and bdrAnimation belong
                 // to it.
@@ -224,7 +227,7 @@ namespace AlwaysOnline.View
 
                         // Shown whether or not the browser started, since that failure is
                         // swallowed above.
-                        RechargePopup rechargePopup = new RechargePopup(goodsOrderInfo, this._goodInfo, true);
+                        RechargePopup rechargePopup = new RechargePopup(goodsOrderInfo, goodInfo, true);
 
                         PopupWindow popupWindow = new PopupWindow(rechargePopup, false, false);
                         popupWindow.Owner = Manage.Global.CurrentWindow;       

@@ -91,12 +91,12 @@ namespace AlwaysOnline.View
         {
             if (!isInit)
             {
-                // Writing Text back raises TextChanged again. The second pass finds no spaces and
+                // Writing Text back raises TextChanged again. The second pass finds only digits and
                 // shows the OK border. PreviewTextInput filters typed characters only, so spaces
-                // are removed here.
-                if (tbFlowlimit.Text.Contains(" "))
+                // and pasted non-digits are removed here.
+                if (Regex.IsMatch(tbFlowlimit.Text, "[^0-9]"))
                 {
-                    tbFlowlimit.Text = tbFlowlimit.Text.Replace(" ", "");
+                    tbFlowlimit.Text = Regex.Replace(tbFlowlimit.Text, "[^0-9]", "");
                 }
                 else
                     bdrEnter.Visibility = Visibility.Visible;

@@ -668,16 +668,16 @@ namespace AlwaysOnline.ViewModel
                     {
                         Global.MyCardType = (CardType)int.Parse(statusInfo.cardType);
                     }
-                    // This runs on the UI thread and dereferences obj, so this step needs a view.
+                    // This runs on the UI thread. The labels are set only when a view was passed in.
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
                         var tabMain = obj;
-                        if (Global.MyCardType == CardType.POSTPAID)
+                        if (tabMain != null && Global.MyCardType == CardType.POSTPAID)
                         {
                             tabMain.txtSurplusFlow.Text = languageHelper.GetMutiLanguageText("Btn balance");
                             tabMain.tbToday.Visibility = System.Windows.Visibility.Visible;
                         }
-                        else
+                        else if (tabMain != null)
                         {
                             tabMain.txtSurplusFlow.Text = languageHelper.GetMutiLanguageText("Btn month remaining");
                             tabMain.tbToday.Visibility = System.Windows.Visibility.Collapsed;
@@ -1416,8 +1416,8 @@ namespace AlwaysOnline.ViewModel
                         // second connect or refresh can start behind the modal error.
                         IsTrafficError = true;
                         // isConnectShowed limits this popup to one showing. Init sets it to true
-                        // before its startup connects, which keeps them silent, and ConnectAPN2
-                        // clears it so its own connect can report.
+                        // before its startup connects, which keeps them silent (they return false
+                        // with no popup), and ConnectAPN2 clears it so its own connect can report.
                         if (!isConnectShowed)
                         {
                             isConnectShowed = true;
@@ -1443,6 +1443,9 @@ namespace AlwaysOnline.ViewModel
                             ConnectState = ServerConnectState.ConnectFail;
                             return false;
                         }
+                        // No popup is queued, so nothing else would clear the flag.
+                        IsTrafficError = false;
+                        return false;
                     }
                     else
                     {

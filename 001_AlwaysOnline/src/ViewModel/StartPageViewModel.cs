@@ -184,11 +184,11 @@ namespace AlwaysOnline.ViewModel
                     if (isReady)
                     {
                         AlwaysOnline.Manage.InstanceBridge.Instance.ICCID = apnHelper.GetICCID();
-                        if (!string.IsNullOrEmpty(AlwaysOnline.Manage.InstanceBridge.Instance.ICCID))
+                        if (string.IsNullOrEmpty(AlwaysOnline.Manage.InstanceBridge.Instance.ICCID))
                         {
-                            isReady = true;
+                            isReady = false;
                         }
-                        if (AlwaysOnline.Manage.InstanceBridge.Instance.ICCID.Contains("898602"))
+                        if (isReady && AlwaysOnline.Manage.InstanceBridge.Instance.ICCID.Contains("898602"))
                         {
                             Global.MyCardType = Model.CardType.NP;
                             AlwaysOnline.Manage.InstanceBridge.Instance.PublicApn.APN = "cmiot";

@@ -25,6 +25,7 @@ namespace AlwaysOnline.Windows
             #region 绑定事件
             this.Loaded += new RoutedEventHandler(NewVersionExistWindow_Loaded);
             SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+            this.Closed += delegate { SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged; };
             this.btnEnter.Click += new RoutedEventHandler(btnEnter_Click);
             this.btnCancel.Click += new RoutedEventHandler(btnCancel_Click);
             this.btnClose.Click += new RoutedEventHandler(btnClose_Click);
