@@ -1738,9 +1738,11 @@ namespace SIMMobileBroadbandLibrary
 
                 MBN_SIGNAL_DATA_CLASS state = MBN_SIGNAL_DATA_CLASS.MBN_SIGNAL_DATA_CLASS_NONE;
 
-                // The data class is matched by exact value. A value that combines several classes
-                // matches no case, and the method reports NONE.
+                // The data class is a bit mask. When several classes are set, such as HSDPA with
+                // HSUPA, only the highest bit is kept, and that class is reported.
                 uint bBestDataClass = registration.GetCurrentDataClass();
+                while ((bBestDataClass & (bBestDataClass - 1)) != 0)
+                    bBestDataClass &= bBestDataClass - 1;
 
                 switch (bBestDataClass)
                 {

@@ -20,10 +20,12 @@ namespace SIMMobileBroadbandLibrary
                     XmlSerializer varXMLSerializer = new XmlSerializer(typeof(T));
                     // FileShare.ReadWrite lets this open a file that another process still holds
                     // open for writing.
-                    Stream reader = new FileStream(varRevXmlString, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                    T varTypedObj = (T)varXMLSerializer.Deserialize(reader);
-                    reader.Close();
-                    return varTypedObj;
+                    using (Stream reader = new FileStream(varRevXmlString, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        T varTypedObj = (T)varXMLSerializer.Deserialize(reader);
+                        reader.Close();
+                        return varTypedObj;
+                    }
                 }
                 else
                 {
