@@ -403,10 +403,13 @@ namespace AlwaysOnline.Model
         /// <summary>
         /// Rounds max and min out to a multiple of a round unit and counts the grid steps. For max
         /// 93 and min 0: step 18.6, unit 20, max becomes 100, min stays 0 and markcount is 5. When
-        /// max equals min, unit is 0 and the values are left as passed, so markcount stays 0.
+        /// max equals min, as in a month with no usage, max is first raised to min + 5, giving a
+        /// 0 to 6 scale in 6 steps rather than a zero range.
         /// </summary>
         internal void ResetMaxMin(ref double max, ref double min, ref int markcount)
         {
+            if (max == min)
+                max = min + 5;
             double step = (max - min) / 5;
             double unit = foo(step, 1);
             if (unit == 0)
