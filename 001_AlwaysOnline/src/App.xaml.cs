@@ -82,24 +82,23 @@ namespace AlwaysOnline
             if (intPtr != IntPtr.Zero)
             {
                 LogHelper.WriteLog("窗口存在,发送命令调起窗口");
-                byte[] sarr = null;
-                sarr = Encoding.Default.GetBytes("Show");
-                var len = sarr.Length;
+                byte[] data = Encoding.Default.GetBytes("Show");
+                var len = data.Length;
                 COPYDATASTRUCT cd;
                 cd.dwData = (IntPtr)100;
                 // cbData is the byte count with no terminating null. For example, "Show" is 4
                 // bytes in a single-byte code page.
                 cd.cbData = len;
                 cd.lpData = Marshal.AllocHGlobal(len);
-                Marshal.Copy(sarr, 0, cd.lpData, len);
-                var result = SendMessage(intPtr, Global.WM_COPYDATA, 0, ref cd);
+                Marshal.Copy(data, 0, cd.lpData, len);
+                SendMessage(intPtr, Global.WM_COPYDATA, 0, ref cd);
                 Marshal.FreeHGlobal(cd.lpData);
             }
 
-            string intStanceName = "MyCompany.AlwaysOnline";
+            string instanceName = "MyCompany.AlwaysOnline";
             // The mutex is kept in a field and held from creation, so it stays alive for the whole
             // process.
-            mutex = new Mutex(true, intStanceName, out bool createdNew);
+            mutex = new Mutex(true, instanceName, out bool createdNew);
 
             if (!createdNew)//判断是否已经启动应用
             {
@@ -167,18 +166,18 @@ namespace AlwaysOnline
         }
         private bool Report(IntPtr hwnd, int lParam)
         {
-            string strText;
-            strText = GetWndText(hwnd);
+            string strText = GetWndText(hwnd);
             if (!string.IsNullOrEmpty(strText)) {
                 if(strText == "AlwaysOnline") {
-                    string procssname = "AlwaysOnline";
-                    Process[] tReadProcess = Process.GetProcessesByName(procssname);
-                    for (int cycle = 0; cycle < tReadProcess.Length; cycle++) {
+                    string processName = "AlwaysOnline";
+                    Process[] processes = Process.GetProcessesByName(processName);
+                    for (int i = 0; i < processes.Length; i++) {
                         // A window is only matched if its title is "AlwaysOnline" and its owning
                         // process has that name too. If several windows match, the last one found
                         // is used.
                         GetWindowThreadProcessId(hwnd, out int id);
-                        if (id == tReadProcess[cycle].Id) {
+                        if (id == processes[i].Id) {
+
                             hwndPtr = hwnd;
                             isRun = true;
                         }

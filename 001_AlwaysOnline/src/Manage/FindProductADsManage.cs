@@ -79,7 +79,7 @@ namespace AlwaysOnline.Manage
                                 {
                                     findAdView.RefreshUIAD();
                                 }
-                                RechargeView  recharge = mainPage.bdrContent.Child as RechargeView;
+                                RechargeView recharge = mainPage.bdrContent.Child as RechargeView;
                                 if (recharge != null)
                                 {
                                     recharge.RefreshUIAD();
@@ -151,7 +151,8 @@ namespace AlwaysOnline.Manage
             set { _productADsInfoList = value; }
         }
 
-        public static ObservableCollection<ADsInfo> GetAdDsInfo()
+        public static ObservableCollection<ADsInfo> GetADsInfo()
+
         {
             return ProductADsInfoList;
         }

@@ -52,7 +52,7 @@ namespace AlwaysOnline.Manage
                     InstanceBridge.Instance.LoginUser.Url = loginUser.Url;
                 }
                 // Logging is on only while TrustSwith is off.
-                LogHelper.isWriteLog = loginUser.TrustSwith ? false : true;
+                LogHelper.isWriteLog = !loginUser.TrustSwith;
             }
 
 
@@ -125,9 +125,10 @@ namespace AlwaysOnline.Manage
                 string content = language.GetMutiLanguageText("ErrorSignatureFile");
 
                 PopupView popup = new PopupView(content, 1, "");
-                PopupWindow global = new PopupWindow(popup, false, false);
-                global.Owner = Global.CurrentWindow;
-                global.ShowDialog();
+                PopupWindow popupWindow = new PopupWindow(popup, false, false);
+                popupWindow.Owner = Global.CurrentWindow;
+                popupWindow.ShowDialog();
+
 
                 ((MainWindow)Application.Current.MainWindow).CloseWindow(true);
 

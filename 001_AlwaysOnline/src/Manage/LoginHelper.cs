@@ -51,8 +51,7 @@ namespace AlwaysOnline.Manage
             // Watched under HKEY_CURRENT_USER. It is created if missing so the monitor has a key
             // to watch.
             string keySt = "Software\\Wow6432Node\\Evritra\\AlwaysOnline";
-            RegistryKey key;
-            key = Registry.CurrentUser.OpenSubKey(keySt);
+            RegistryKey key = Registry.CurrentUser.OpenSubKey(keySt);
             if (key == null)
             {
                 LogHelper.WriteLog("创建注册表");
@@ -177,10 +176,11 @@ namespace AlwaysOnline.Manage
                     // The new window becomes CurrentWindow so later ad refreshes and dialogs find
                     // it.
                     MainPageView view = new MainPageView();
-                    PopupWindow global = new PopupWindow(view, false, true);
-                    Global.CurrentWindow = global;
-                    global.Activate();
-                    global.Show();
+                    PopupWindow popupWindow = new PopupWindow(view, false, true);
+                    Global.CurrentWindow = popupWindow;
+                    popupWindow.Activate();
+                    popupWindow.Show();
+
                 }), System.Windows.Threading.DispatcherPriority.Normal);
             }
         }

@@ -41,11 +41,11 @@ namespace AlwaysOnline.View
         /// </summary>
         public void RefreshUIAD()
         {
-            var AdDs = FindProductADsManage.GetAdDsInfo();
-            if (AdDs != null && AdDs.Count > 0)
+            var ads = FindProductADsManage.GetADsInfo();
+            if (ads != null && ads.Count > 0)
             {
                 ADsInfo model = null;
-                foreach (var ad in AdDs)
+                foreach (var ad in ads)
                 {
                     // Takes the first ad whose displayTag has "2" as its second character, e.g.
                     // "12" matches but "2" does not. The length check keeps Substring(1, 1) from
@@ -61,17 +61,14 @@ namespace AlwaysOnline.View
                 {
                     // 116 matches the row height in the XAML. Zero hides the banner row.
                     rADs.Height = new GridLength(116, GridUnitType.Pixel);
-                    string imageName = string.Empty;
-                    if (!string.IsNullOrEmpty(model.pictureUrl))
-                    {
-                        // The image must already be stored locally under the URL's file name, e.g.
-                        // ".../img/banner.png" becomes Global.ImagePath\banner.png.
-                        imageName = System.IO.Path.GetFileName(model.pictureUrl);
-                    }
+                    // The image must already be stored locally under the URL's file name, e.g.
+                    // ".../img/banner.png" becomes Global.ImagePath\banner.png.
+                    string imageName = System.IO.Path.GetFileName(model.pictureUrl);
 
                     string filePath = System.IO.Path.Combine(Global.ImagePath, imageName);
-                    var bitmapImage = Microsoft.WindowsAPICodePack.Shell.ShellFile.FromFilePath(filePath);
-                    var image = bitmapImage.Thumbnail.LargeBitmapSource;
+                    var shellFile = Microsoft.WindowsAPICodePack.Shell.ShellFile.FromFilePath(filePath);
+                    var image = shellFile.Thumbnail.LargeBitmapSource;
+
                     imgAD.Source = image;
                     btnAD.Tag = model.pictureLinkUrl;
                 }

@@ -110,7 +110,6 @@ namespace AlwaysOnline.View
             this.btnDisconnect.ToolTip = languageHelper.GetMutiLanguageText("Disconnect");
 
             //网速
-            DependDll.NET_TRAFFIC_INFO net_traffic_info = new DependDll.NET_TRAFFIC_INFO();
             //finit mem that point IntPtr
             IntPtr pOut = Marshal.AllocHGlobal(256);
             // The first four bytes of the 256-byte buffer carry its size before the native call.
@@ -119,7 +118,7 @@ namespace AlwaysOnline.View
             //Get shared memory first
             DependDll.GetNetTrafficInitApi(pOut);
             // The structure must be copied out before FreeHGlobal releases the buffer.
-            net_traffic_info = (DependDll.NET_TRAFFIC_INFO)Marshal.PtrToStructure(pOut, typeof(DependDll.NET_TRAFFIC_INFO));
+            DependDll.NET_TRAFFIC_INFO net_traffic_info = (DependDll.NET_TRAFFIC_INFO)Marshal.PtrToStructure(pOut, typeof(DependDll.NET_TRAFFIC_INFO));
             Marshal.FreeHGlobal(pOut);
             MainPageViewModel.Instance.DownloadSpeed = net_traffic_info.DownloadSpeed;
             MainPageViewModel.Instance.UploadSpeed = net_traffic_info.UploadSpeed;
@@ -130,14 +129,13 @@ namespace AlwaysOnline.View
             {
                 while (true)
                 {
-                    DependDll.NET_TRAFFIC_INFO net_traffic_info2 = new DependDll.NET_TRAFFIC_INFO();
                     //finit mem that point IntPtr
                     IntPtr pOut2 = Marshal.AllocHGlobal(256);
                     Marshal.WriteInt32(pOut2, 256);
 
                     //Get SpeedInfo
                     DependDll.GetNetTrafficInfoApi(pOut2);
-                    net_traffic_info2 = (DependDll.NET_TRAFFIC_INFO)Marshal.PtrToStructure(pOut2, typeof(DependDll.NET_TRAFFIC_INFO));
+                    DependDll.NET_TRAFFIC_INFO net_traffic_info2 = (DependDll.NET_TRAFFIC_INFO)Marshal.PtrToStructure(pOut2, typeof(DependDll.NET_TRAFFIC_INFO));
                     Marshal.FreeHGlobal(pOut2);
                     MainPageViewModel.Instance.DownloadSpeed = net_traffic_info2.DownloadSpeed;
                     MainPageViewModel.Instance.UploadSpeed = net_traffic_info2.UploadSpeed;
@@ -158,7 +156,8 @@ namespace AlwaysOnline.View
             {
                 // Index 2 relies on the item order built in GetItemRightContextMenu. In any state
                 // other than Success or Fail, the item keeps its last header and enabled state.
-                MenuItem menuItem = (contextMenu.Items[2] as MenuItem);
+                MenuItem menuItem = contextMenu.Items[2] as MenuItem;
+
                 if (menuItem != null)
                 {
                     if (MainPageViewModel.Instance.ConnectState == ServerConnectState.Success)

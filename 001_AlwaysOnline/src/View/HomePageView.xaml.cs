@@ -134,13 +134,8 @@ namespace AlwaysOnline.View
             Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
             ThreadStart threadStart = new ThreadStart(delegate()
             {
-                Func<MonthFlowQueryInfo> func = new Func<MonthFlowQueryInfo>(delegate()
-                {
+                MonthFlowQueryInfo monthFlowQueryInfo = WebSyncHelper.MonthFlowQuery(InstanceBridge.Instance.ICCID, "", "", date);
 
-                    MonthFlowQueryInfo temp = WebSyncHelper.MonthFlowQuery(InstanceBridge.Instance.ICCID, "", "", date);
-                    return temp;
-                });
-                MonthFlowQueryInfo monthFlowQueryInfo = func();
                 dispatcher.BeginInvoke(new Action(delegate()
                 {
                     // "No data" is shown for a null result, a retCode other than "1", or an empty

@@ -42,7 +42,7 @@ namespace AlwaysOnline.View
             btnNotConnect.Click += btnNotConnect_Click;
             btnConnected.Click += btnConnected_Click;
             btnRetry.Click += btnRetry_Click;
-            this.Loaded += MainPageView_Loaded; ;
+            this.Loaded += MainPageView_Loaded;
             // Switching account reruns Init, exactly like retry.
             btnSwitchAccount.Click += btnRetry_Click;
             btnLogout.Click += BtnLogout_Click;
@@ -124,27 +124,27 @@ namespace AlwaysOnline.View
 
         private void RbSettings_Click(object sender, RoutedEventArgs e)
         {
-            SettingsView _SettingsView = new SettingsView();
-            bdrContent.Child = _SettingsView;
+            SettingsView settingsView = new SettingsView();
+            bdrContent.Child = settingsView;
         }
 
         public void RbRecharge_Click(object sender, RoutedEventArgs e)
         {
-            RechargeView _rechargeView = new RechargeView();
-            bdrContent.Child = _rechargeView;
+            RechargeView rechargeView = new RechargeView();
+            bdrContent.Child = rechargeView;
         }
 
         private void RbDiscover_Click(object sender, RoutedEventArgs e)
         {
-            FindAdView _findAdView = new FindAdView();
-            bdrContent.Child = _findAdView;
+            FindAdView findAdView = new FindAdView();
+            bdrContent.Child = findAdView;
         }
 
 
         public void RbServiceInfo_Click(object sender, RoutedEventArgs e)
         {
-            HomePageView _HomePageView = new HomePageView();
-            bdrContent.Child = _HomePageView;
+            HomePageView homePageView = new HomePageView();
+            bdrContent.Child = homePageView;
         }
         private void btnSetting_Click(object sender, RoutedEventArgs e)
         {
@@ -158,8 +158,8 @@ namespace AlwaysOnline.View
         }
         private void btnBottomRcharge_Click(object sender, RoutedEventArgs e)
         {
-           Button _Button = sender as Button;
-            if (_Button != null)
+            Button button = sender as Button;
+            if (button != null)
             {
                 try
                 {
@@ -250,11 +250,7 @@ namespace AlwaysOnline.View
             var dispatcher = Dispatcher.CurrentDispatcher;
             ThreadStart threadStart1 = new ThreadStart(() =>
             {
-                Func<bool> later=new Func<bool>(() =>
-                    {
-                        return MainPageViewModel.Instance.UpDataPreferentialPicture();
-                    });
-                bool pList = later();
+                bool pList = MainPageViewModel.Instance.UpDataPreferentialPicture();
                 dispatcher.BeginInvoke(new Action(() =>
                     {
                         if (pList)
@@ -459,25 +455,23 @@ namespace AlwaysOnline.View
             // A missing file for the current language falls back to en.rtf. If that is also
             // missing, FileNotFoundException escapes to the caller.
             string filePath = Path.Combine(Global.NoticesPath, langStr + ".rtf");
-            FileStream _fileStream;
+            FileStream fileStream;
             if(File.Exists(filePath))
             {
-                _fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             }
             else
             {
                 string enlangfile = Path.Combine(Global.NoticesPath, "en.rtf");
-                _fileStream = new FileStream(enlangfile, FileMode.Open, FileAccess.Read);
+                fileStream = new FileStream(enlangfile, FileMode.Open, FileAccess.Read);
             }
-            StreamReader sr = new StreamReader(_fileStream, Encoding.Default);           
-            using (var fileStream = _fileStream)
+            using (fileStream)
             {
                 // The range covers the whole document, so loading replaces any text shown before.
                 TextRange range = new TextRange(rtbContent.Document.ContentStart, rtbContent.Document.ContentEnd);
                 range.Load(fileStream, DataFormats.Rtf);
             }
-            sr.Dispose();
-            sr.Close();
+
         }
     }
 }

@@ -20,11 +20,11 @@ namespace AlwaysOnline.View
         /// restart countdown, 5 restart failure with three extra lines. Any other value shows only
         /// OK.
         /// </summary>
-        public PopupView(string txt = "", int Type = 1, string url = "")
+        public PopupView(string txt = "", int type = 1, string url = "")
         {
             InitializeComponent();
 
-            _type = Type;
+            _type = type;
             
             txtContent.Text = txt;
 
@@ -33,14 +33,14 @@ namespace AlwaysOnline.View
             btnOK.Content = languageHelper.GetMutiLanguageText("Update Btn OK");
             btnCancel.Content = languageHelper.GetMutiLanguageText("Update Btn Cancel");
             
-            if (Type == 2)
+            if (type == 2)
             {
                 //升级
                 btnOK.Margin = new Thickness(-100, 0, 0, 25);
                 btnCancel.Margin = new Thickness(100, 0, 0, 25);
                 btnCancel.Visibility = Visibility.Visible;
             }
-            else if(Type == 3 || Type == 6)
+            else if(type == 3 || type == 6)
             {
                 btnOK.Margin = new Thickness(-100, 0, 0, 25);
                 btnCancel.Margin = new Thickness(100, 0, 0, 25);
@@ -48,7 +48,7 @@ namespace AlwaysOnline.View
                 btnOK.Content = languageHelper.GetMutiLanguageText("Recharge");
                 btnCancel.Content = languageHelper.GetMutiLanguageText("RemindLater");
             }
-            else if(Type == 4)
+            else if(type == 4)
             {
                 //10分钟后重启计算机
                 btnOK.Width = 111;
@@ -62,7 +62,8 @@ namespace AlwaysOnline.View
 
                 btnClose.Visibility = Visibility.Visible;
                 int minute = 10;
-                int second = 00;
+                int second = 0;
+
 
                 // The countdown shows the time, sleeps one second, then decrements. A negative
                 // second wraps to 59 and takes a minute, so 10:00 becomes 9:59 after one second.
@@ -109,7 +110,7 @@ namespace AlwaysOnline.View
                 t.IsBackground = true;
                 t.Start();
             }
-            else if (Type == 5)
+            else if (type == 5)
             {
                 //重启计数失败
                 btnOK.Margin = new Thickness(-100, 0, 0, 25);

@@ -47,7 +47,8 @@ namespace AlwaysOnline.View
             // It is hidden, except for a FlowBallView host, which stays visible.
             if(_isHide)
             {
-                if ((_frameworkElement as FlowBallView) == null)
+                if (!(_frameworkElement is FlowBallView))
+
                 {
                     this.Hide();
                 }

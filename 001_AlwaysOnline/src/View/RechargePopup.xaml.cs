@@ -20,17 +20,17 @@ namespace AlwaysOnline.View
     {
 
         private goodsOrderInfo _goodorderInfo;
-        private bool _IsRechargeSuccess;
+        private bool _isRechargeSuccess;
         private GoodInfo _goodInfo;
         /// <summary>
         /// IsRechargeSuccess only picks which grid is shown first. The success grid's button still
         /// asks the server for the real result.
         /// </summary>
-        public RechargePopup(goodsOrderInfo goodorderInfo, GoodInfo goodInfo, bool IsRechargeSuccess)
+        public RechargePopup(goodsOrderInfo goodorderInfo, GoodInfo goodInfo, bool isRechargeSuccess)
         {
             _goodInfo = goodInfo;
             _goodorderInfo = goodorderInfo;
-            _IsRechargeSuccess = IsRechargeSuccess;
+            _isRechargeSuccess = isRechargeSuccess;
             InitializeComponent();
             this.Loaded += RechargePopup_Loaded;
             btnClose.Click += BtnClose_Click;
@@ -46,7 +46,7 @@ namespace AlwaysOnline.View
             bdrAnimation.Child = loadAnimation;
 
             //获取支付结果
-            Dispatcher _mainDispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher mainDispatcher = Dispatcher.CurrentDispatcher;
 
             ThreadStart threadStart = delegate()
             {
@@ -55,17 +55,18 @@ namespace AlwaysOnline.View
                 Thread.Sleep(5000);
                // Only the part of DeviceID after the first "||" is sent: "abc||xyz" gives "xyz".
                // Without "||", IndexOf returns -1 and only the first character is dropped.
-               var goodorder1 = WebSyncHelper.payMentInfomationQuery(InstanceBridge.Instance.ICCID, InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token, _goodorderInfo.merchantOrderId); 
+               var paymentInfo = WebSyncHelper.payMentInfomationQuery(InstanceBridge.Instance.ICCID, InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token, _goodorderInfo.merchantOrderId); 
                 
 
                
-                _mainDispatcher.BeginInvoke(new Action(() =>
+                mainDispatcher.BeginInvoke(new Action(() =>
                 {
 
                     // A null reply or retCode "-10" counts as failure and swaps to the fail grid.
                     // Any other code counts as paid, refreshes the plan view and closes the
                     // window.
-                    if (goodorder1 == null || goodorder1.retCode == "-10")
+                    if (paymentInfo == null || paymentInfo.retCode == "-10")
+
                     {
                         gridRechargeSuccess.Visibility = Visibility.Collapsed;
                         gridRechargeFail.Visibility = Visibility.Visible;
@@ -112,7 +113,7 @@ namespace AlwaysOnline.View
             btnClose.Content = languageHelper.GetMutiLanguageText("Btn close");
             tbRechargePopup.Text = languageHelper.GetMutiLanguageText("Not close the window before recharge");
 
-            if (_IsRechargeSuccess == true)
+            if (_isRechargeSuccess)
             {
                 gridRechargeSuccess.Visibility = Visibility.Visible;
                 gridRechargeFail.Visibility = Visibility.Collapsed;

@@ -33,7 +33,7 @@ namespace AlwaysOnline.View
         {
             InitializeComponent();
             
-            txtICCID.Text = Manage.InstanceBridge.Instance.ICCID.ToString();
+            txtICCID.Text = Manage.InstanceBridge.Instance.ICCID;
 
             LanguageHelper lh = new LanguageHelper(LanguageHelper.LanguagePath);
             rICCID.Text = lh.GetMutiLanguageText("ICCID");
@@ -74,7 +74,7 @@ namespace AlwaysOnline.View
 
         public void RefreshUIAD()
         {
-            ObservableCollection<ADsInfo> listAds = Manage.FindProductADsManage.GetAdDsInfo();
+            ObservableCollection<ADsInfo> listAds = Manage.FindProductADsManage.GetADsInfo();
 
             if (listAds != null && listAds.Count > 0)
             {
@@ -104,11 +104,7 @@ namespace AlwaysOnline.View
                     rICCID.Margin = new Thickness(25, 10, 0, 0);
                     txtICCID.Margin = new Thickness(25, 0, 0, 0);
 
-                    string fileName = string.Empty;
-                    if (!string.IsNullOrEmpty(adsInfo.pictureUrl))
-                    {
-                        fileName = System.IO.Path.GetFileName(adsInfo.pictureUrl);
-                    }
+                    string fileName = System.IO.Path.GetFileName(adsInfo.pictureUrl);
 
                     string img = System.IO.Path.Combine(Manage.Global.ImagePath, fileName);
                     ShellFile shellFile = ShellFile.FromFilePath(img);
@@ -158,7 +154,7 @@ namespace AlwaysOnline.View
                     if (!IsChange)
                     {
                        
-                        txtPrice.Text = goodInfo.goodPrice.ToString();
+                        txtPrice.Text = goodInfo.goodPrice;
                         _goodInfo = goodInfo;
                         IsChange = true;
                     }
@@ -190,7 +186,7 @@ namespace AlwaysOnline.View
 
             // Taken on the UI thread before the worker starts. Inside the worker,
             // CurrentDispatcher would give that thread's own dispatcher and not the UI one.
-            Dispatcher _currentDispatcher = Dispatcher.CurrentDispatcher;
+            Dispatcher currentDispatcher = Dispatcher.CurrentDispatcher;
             // The package chosen at the click, so clearing the selection meanwhile changes nothing.
             GoodInfo goodInfo = _goodInfo;
             ThreadStart threadStart = new ThreadStart(delegate ()
@@ -200,7 +196,7 @@ namespace AlwaysOnline.View
 
                 // The result is handled on the UI thread, because popups and bdrAnimation belong
                 // to it.
-                _currentDispatcher.BeginInvoke((Action)delegate()
+                currentDispatcher.BeginInvoke((Action)delegate()
                 {
                     if (goodsOrderInfo == null)
                     {
@@ -212,10 +208,10 @@ namespace AlwaysOnline.View
                     {
                         try
                         {
-                            string param = "";
                             // param starts with "&", so these fields are appended to privateAttach
                             // as extra query fields.
-                            param = "&realm=" + goodsOrderInfo.realm + "&payType=" + goodsOrderInfo.payType + "&payAmount=" + goodsOrderInfo.payAmount + "&stName=" + goodsOrderInfo.stName + "&productName=" + goodsOrderInfo.productName + "&merchantOrderId=" + goodsOrderInfo.merchantOrderId + "&userName=" + goodsOrderInfo.userName + "&userId=" + goodsOrderInfo.userId;
+                            string param = "&realm="
+ + goodsOrderInfo.realm + "&payType=" + goodsOrderInfo.payType + "&payAmount=" + goodsOrderInfo.payAmount + "&stName=" + goodsOrderInfo.stName + "&productName=" + goodsOrderInfo.productName + "&merchantOrderId=" + goodsOrderInfo.merchantOrderId + "&userName=" + goodsOrderInfo.userName + "&userId=" + goodsOrderInfo.userId;
 
                             LogHelper.WriteLog(goodsOrderInfo.privateAttach+ param);
                             Process.Start("iexplore.exe", goodsOrderInfo.privateAttach + param);

@@ -7,7 +7,6 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -119,11 +118,10 @@ namespace AlwaysOnline.View
                 Dispatcher ui = Dispatcher.CurrentDispatcher;
                 ThreadStart ths = delegate
                 {
-                    // .Result blocks only this background thread, never the UI.
-                    var r = Task.Run(() => { return WebDataProvider.GetIsUpdate(); }).Result;
+                    bool hasUpdate = WebDataProvider.GetIsUpdate();
                     ui.BeginInvoke(new Action(delegate ()
                     {
-                       if (r)
+                       if (hasUpdate)
                        {
                             txtUpdate.Text = languageHelper.GetMutiLanguageText("Find New Version");
                             txtVersion.Text = Global.UpdateVersion;
@@ -146,7 +144,7 @@ namespace AlwaysOnline.View
                             }
                             // Declining a found update closes the app when Global.IsAskUpdate is
                             // false.
-                            if (Global.IsAskUpdate == false)
+                            if (!Global.IsAskUpdate)
                             {
                                 (Application.Current.MainWindow as MainWindow).CloseWindow(true);
                                 return;
@@ -159,7 +157,7 @@ namespace AlwaysOnline.View
                             {
                                 // Keeps the "latest version" tip visible for 2000 ms before hiding
                                 // it.
-                                var timerhide = Task.Run(() => { Thread.Sleep(2000); return true; }).Result;
+                                Thread.Sleep(2000);
                                 ui.BeginInvoke(new Action(delegate ()
                                 {                                    
                                     bdrUpdateTips.Visibility = Visibility.Hidden;
@@ -272,10 +270,11 @@ namespace AlwaysOnline.View
             Dispatcher ui = Dispatcher.CurrentDispatcher;
             ThreadStart ths = delegate
                 {
-                    var r = Task.Run(() => { return WebDataProvider.GetIsUpdate(); }).Result;
+                    bool hasUpdate = WebDataProvider.GetIsUpdate();
+
                     ui.BeginInvoke(new Action(delegate ()
                     {
-                        if (r)
+                        if (hasUpdate)
                         {
                             txtUpdate.Text = languageHelper.GetMutiLanguageText("Find New Version");
                             txtVersion.Text = Global.UpdateVersion;                            

@@ -45,7 +45,7 @@ namespace AlwaysOnline.View
         /// </summary>
         private void BtnUse_Click(object sender, RoutedEventArgs e)
         {
-            var win = ((((this.Parent as Viewbox).Parent) as Window));
+            var win = (this.Parent as Viewbox).Parent as Window;
             if (win != null)
             {
                 ThreadPool.QueueUserWorkItem(delegate (object action)
@@ -64,10 +64,10 @@ namespace AlwaysOnline.View
 
             // Assumes this view's parent is a Viewbox hosted directly in the Window. If the
             // Viewbox sits elsewhere, Init is skipped.
-            var _parent = (((this.Parent as Viewbox).Parent) as Window);
-            if (_parent != null)
+            var window = (this.Parent as Viewbox).Parent as Window;
+            if (window != null)
             {
-                ViewModel.StartPageViewModel.Instance.Init(_parent);
+                ViewModel.StartPageViewModel.Instance.Init(window);
             }
             Utils.LanguageHelper languageHelper = new Utils.LanguageHelper(Utils.LanguageHelper.LanguagePath);
             tbTitle.Text = languageHelper.GetMutiLanguageText("Application Name");
@@ -78,17 +78,18 @@ namespace AlwaysOnline.View
         }
         private void btnRetry_Click(object sender, RoutedEventArgs e)
         {
-            var _parent = (((this.Parent as Viewbox).Parent) as Window);
-            if (_parent != null)
+            var window = (this.Parent as Viewbox).Parent as Window;
+            if (window != null)
             {
                 // Retry reruns the full Init on the same shared view model.
-                ViewModel.StartPageViewModel.Instance.Init(_parent);                
+                ViewModel.StartPageViewModel.Instance.Init(window);                
+
             }
         }
 
         private void btnMin_Click(object sender, RoutedEventArgs e)
         {
-            var win = ((((this.Parent as Viewbox).Parent) as Window));
+            var win = (this.Parent as Viewbox).Parent as Window;
             if (win != null)
             {
                 win.WindowState = WindowState.Minimized;
@@ -97,7 +98,7 @@ namespace AlwaysOnline.View
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            var win = ((((this.Parent as Viewbox).Parent) as Window));
+            var win = (this.Parent as Viewbox).Parent as Window;
             if (win != null)
             {
                 // Hides rather than closes, so the window and its state stay alive, with no

@@ -30,7 +30,7 @@ namespace AlwaysOnline.ViewModel
         private LoadingState _loadingState;
         private string _loadingdescribe = "";
         private int _signalStrength = 0;
-        private double _fristCapacity = 0;
+        private double _firstCapacity = 0;
         private double _capacity = 0;
         private string _expirationDate;
         private string _serviceinfo1 = "";
@@ -187,15 +187,15 @@ namespace AlwaysOnline.ViewModel
         /// <summary> 
         /// 流量 
         /// </summary> 
-        public double FristCapacity
+        public double FirstCapacity
         {
-            get { return this._fristCapacity; }
+            get { return this._firstCapacity; }
             set
             {
-                if (this._fristCapacity != value)
+                if (this._firstCapacity != value)
                 {
-                    this._fristCapacity = value;
-                    RaisePropertyChanged("FristCapacity");
+                    this._firstCapacity = value;
+                    RaisePropertyChanged("FirstCapacity");
                 }
             }
         }
@@ -475,7 +475,7 @@ namespace AlwaysOnline.ViewModel
             }
         }
 
-        public void Init(MainPageView obj = null)
+        public void Init(MainPageView mainPageView = null)
         {
             ThreadStart starter = delegate
             {
@@ -563,8 +563,8 @@ namespace AlwaysOnline.ViewModel
                     // token to be at least 3 characters.
                     if (!String.IsNullOrEmpty(InstanceBridge.Instance.LoginUser.Token))
                     {
-                        string Flag = InstanceBridge.Instance.LoginUser.Token.Substring(0, 3);
-                        if (Flag == "USS")
+                        string prefix = InstanceBridge.Instance.LoginUser.Token.Substring(0, 3);
+                        if (prefix == "USS")
                         {
                             if (!apnHelper.APNIsConnect())
                             {
@@ -573,8 +573,8 @@ namespace AlwaysOnline.ViewModel
                             GetUserInfo();
                             if (!String.IsNullOrEmpty(InstanceBridge.Instance.LoginUser.Token))
                             {
-                                Flag = InstanceBridge.Instance.LoginUser.Token.Substring(0, 3);
-                                if (Flag == "USS")
+                                prefix = InstanceBridge.Instance.LoginUser.Token.Substring(0, 3);
+                                if (prefix == "USS")
                                 {
                                     bGetUserInfo = false;
                                 }
@@ -595,8 +595,8 @@ namespace AlwaysOnline.ViewModel
                         GetUserInfo();
                         if (!String.IsNullOrEmpty(InstanceBridge.Instance.LoginUser.Token))
                         {
-                            string Flag = InstanceBridge.Instance.LoginUser.Token.Substring(0, 3);
-                            if (Flag == "USS")
+                            string prefix = InstanceBridge.Instance.LoginUser.Token.Substring(0, 3);
+                            if (prefix == "USS")
                             {
                                 bGetUserInfo = false;
                             }
@@ -671,16 +671,15 @@ namespace AlwaysOnline.ViewModel
                     // This runs on the UI thread. The labels are set only when a view was passed in.
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        var tabMain = obj;
-                        if (tabMain != null && Global.MyCardType == CardType.POSTPAID)
+                        if (mainPageView != null && Global.MyCardType == CardType.POSTPAID)
                         {
-                            tabMain.txtSurplusFlow.Text = languageHelper.GetMutiLanguageText("Btn balance");
-                            tabMain.tbToday.Visibility = System.Windows.Visibility.Visible;
+                            mainPageView.txtSurplusFlow.Text = languageHelper.GetMutiLanguageText("Btn balance");
+                            mainPageView.tbToday.Visibility = System.Windows.Visibility.Visible;
                         }
-                        else if (tabMain != null)
+                        else if (mainPageView != null)
                         {
-                            tabMain.txtSurplusFlow.Text = languageHelper.GetMutiLanguageText("Btn month remaining");
-                            tabMain.tbToday.Visibility = System.Windows.Visibility.Collapsed;
+                            mainPageView.txtSurplusFlow.Text = languageHelper.GetMutiLanguageText("Btn month remaining");
+                            mainPageView.tbToday.Visibility = System.Windows.Visibility.Collapsed;
                         }
                         Global.SetAutoCalibration();
                     }));
@@ -703,15 +702,15 @@ namespace AlwaysOnline.ViewModel
                         if (!serviceInfo.isActive)
                         {
                             //显示协议
-                            if (obj != null)
+                            if (mainPageView != null)
                             {
                                 // The worker blocks with no timeout until _waitNetProtocolHandle
-                                // is set. When obj is null, the protocol step is skipped and
+                                // is set. When mainPageView is null, the protocol step is skipped and
                                 // activation goes ahead directly.
                                 ConnectState = ServerConnectState.Protocol;
                                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
-                                    obj.ShowProtocol();
+                                    mainPageView.ShowProtocol();
                                 }));
                                 _waitNetProtocolHandle.WaitOne();
                             }
@@ -862,8 +861,8 @@ namespace AlwaysOnline.ViewModel
                                     tabMain.RbServiceInfo_Click(null, null);
                                 }
                             }
-                            FlowBallView view1 = new FlowBallView();
-                            Global.FlowBallWindow = new PopupWindow(view1, true, true);
+                            FlowBallView flowBallView = new FlowBallView();
+                            Global.FlowBallWindow = new PopupWindow(flowBallView, true, true);
                             if (InstanceBridge.Instance.LoginUser.IsShowFlowBall && !Global.FlowBallWindow.IsVisible)
                             {
                                 Global.FlowBallWindow.Show();
@@ -1409,7 +1408,8 @@ namespace AlwaysOnline.ViewModel
                                 break;
                         }
                         LogHelper.WriteLog("连接APN异常时显示连接状态");
-                        LogHelper.WriteLog("apn:" + apn.APN.ToString());
+                        LogHelper.WriteLog("apn:" + apn.APN);
+
                         LogHelper.WriteLog("strError:" + strError);
                         // IsTrafficError stays true until the popup below is closed. While it is
                         // true, ConnectAPN2 and RefreshInetAccessServicePlanView do nothing, so no

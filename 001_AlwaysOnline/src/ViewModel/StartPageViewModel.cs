@@ -172,10 +172,10 @@ namespace AlwaysOnline.ViewModel
                     try
                     {
 
-                        StringBuilder SN = new StringBuilder();
-                        SN.Capacity = 32;
-                        SNHelper.GetSerialNo(SN);
-                        AlwaysOnline.Manage.InstanceBridge.Instance.DeviceID = SN.ToString() + "||" + apnHelper.GetIMEI();
+                        StringBuilder sn = new StringBuilder();
+                        sn.Capacity = 32;
+                        SNHelper.GetSerialNo(sn);
+                        AlwaysOnline.Manage.InstanceBridge.Instance.DeviceID = sn.ToString() + "||" + apnHelper.GetIMEI();
                     }
                     catch
                     {
@@ -200,7 +200,7 @@ namespace AlwaysOnline.ViewModel
                         AlwaysOnline.Manage.InstanceBridge.Instance.ICCID = "8986061501000889173";
                         isReady = true;
                     }
-                    if (isReady == false)
+                    if (!isReady)
                     {
                         System.Threading.Thread.Sleep(5000);
                         Describe = languageHelper.GetMutiLanguageText("HardwareCheckError");
@@ -215,10 +215,10 @@ namespace AlwaysOnline.ViewModel
                        InitState == InitState.APNSetting)
                 {
                     Describe = languageHelper.GetMutiLanguageText("APNCheckInfo");
-                    if (InitState == InitState.APNSetting && isFirst == false)
+                    if (InitState == InitState.APNSetting && !isFirst)
                         InitState = InitState.Checking;
 
-                    if ((MBN_RADIO_STATE)apnHelper.simMobileBroadbandObject.GetSoftwareRadioState() == MBN_RADIO_STATE.MBN_RADIO_OFF_STATE)
+                    if (apnHelper.simMobileBroadbandObject.GetSoftwareRadioState() == MBN_RADIO_STATE.MBN_RADIO_OFF_STATE)
                     {
                         System.Threading.Thread.Sleep(5000);
                         Describe = languageHelper.GetMutiLanguageText("APNRadioOff");
@@ -242,7 +242,7 @@ namespace AlwaysOnline.ViewModel
 
                         //更新检查
                         #region 检查文件是否有更新
-                        if (WebDataProvider.GetIsUpdate() == true)
+                        if (WebDataProvider.GetIsUpdate())
                         {
                             System.Threading.ManualResetEvent finish = new System.Threading.ManualResetEvent(false);//判断是否完成任务，不包含更新收到后的任何操作
                             App.Current.Dispatcher.BeginInvoke(new Action(delegate
@@ -254,7 +254,7 @@ namespace AlwaysOnline.ViewModel
                                 {
                                     string updateProcessFile = System.AppDomain.CurrentDomain.BaseDirectory + "AlwaysOnlineUpdate.exe";
                                     bool needCloseWin = true;
-                                    if (StartProcess.StartExe(updateProcessFile, "s", null) == true)
+                                    if (StartProcess.StartExe(updateProcessFile, "s", null))
                                     {
                                         needCloseWin = false;//等待更新器关闭线程后再自动关闭
                                     }
@@ -262,7 +262,7 @@ namespace AlwaysOnline.ViewModel
                                 }
                                 else
                                 {
-                                    if (Global.IsAskUpdate == false)
+                                    if (!Global.IsAskUpdate)
                                     {
                                         ((MainWindow)App.Current.MainWindow).CloseWindow(true);
                                     }
@@ -314,7 +314,8 @@ namespace AlwaysOnline.ViewModel
                 return;
             }
 
-            if (LanguageHelper.IsZhCn() == false)
+            if (!LanguageHelper.IsZhCn())
+
             {
                 if (EvritraSDKHelper.GetAlwaysOnlineSetLanguage() == -1)
                 {
