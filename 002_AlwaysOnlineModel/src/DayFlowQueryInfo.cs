@@ -239,8 +239,6 @@ namespace AlwaysOnline.Model
             polyline.Opacity = 0.3;
             canvas.Children.Add(polyline);
 
-            Point pvStart, pvEnd;
-            PointCollection centerPC = new PointCollection();//用于存折线点集合
             // The first point sits on the baseline, so the fill closes down to the X axis.
             pointCollection.Add(new Point(0, yh));
             for (int j = 0; j < flowInfo.Count; j++)
@@ -253,8 +251,7 @@ namespace AlwaysOnline.Model
                     System.Console.Write(y.ToString());
                 }
 
-                Point pCP;
-                pCP = new Point();
+                Point pCP = new Point();
                 // This reduces to x = xw*j/Count. With 30 days and xw=360, the points are 12 px
                 // apart and day 5 sits at x=60. The last point stops one step short of the right
                 // edge.
@@ -313,7 +310,7 @@ namespace AlwaysOnline.Model
             PathGeometry pathGeometry = new PathGeometry();
 
             double xStepLen = xw / flowInfo.Count;
-            int temp = 0;
+            int lastMonth = 0;
             for (int i = 0; i < flowInfo.Count; i++)
             {
                 TextBlock textBlock = new TextBlock();
@@ -336,11 +333,11 @@ namespace AlwaysOnline.Model
                     Canvas.SetLeft(textBlockM, pXStart.X + (xStepLen * i) - 4);
                     Canvas.SetTop(textBlockM, pXStart.Y + 6 + 15);
                     canvas.Children.Add(textBlockM);
-                    temp = DateTime.Parse(flowInfo[i].datePoint).Month;
+                    lastMonth = DateTime.Parse(flowInfo[i].datePoint).Month;
                 }
                 else
                 {
-                    if (DateTime.Parse(flowInfo[i].datePoint).Month != temp)
+                    if (DateTime.Parse(flowInfo[i].datePoint).Month != lastMonth)
                     {
                         TextBlock textBlockM = new TextBlock();
                         textBlockM.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#7c99d6"));
@@ -349,7 +346,7 @@ namespace AlwaysOnline.Model
                         Canvas.SetLeft(textBlockM, pXStart.X + (xStepLen * i) - 4);
                         Canvas.SetTop(textBlockM, pXStart.Y + 6 + 15);
                         canvas.Children.Add(textBlockM);
-                        temp = DateTime.Parse(flowInfo[i].datePoint).Month;
+                        lastMonth = DateTime.Parse(flowInfo[i].datePoint).Month;
                     }
                 }
             }
@@ -371,7 +368,7 @@ namespace AlwaysOnline.Model
                 textBlock.Text = (YMinValue + (yValStepLen * i)).ToString();
                 // The canvas is xw+40 wide, so a right offset of xw+16 ends each label at x=24, 6
                 // px left of the axis at x=30.
-                Canvas.SetRight(textBlock, xw + (10) + (6));
+                Canvas.SetRight(textBlock, xw + 10 + 6);
                 Canvas.SetTop(textBlock, pYStart.Y - (yStepLen * i) - 6);
                 canvas.Children.Add(textBlock);
             }
@@ -385,7 +382,7 @@ namespace AlwaysOnline.Model
                 textBlockY.FontSize =8;
                 textBlockY.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#7c99d6"));
                 textBlockY.Text = "(MB)";
-                Canvas.SetRight(textBlockY, xw + (10) + (3));
+                Canvas.SetRight(textBlockY, xw + 10 + 3);
                 Canvas.SetTop(textBlockY, 8);
                 canvas.Children.Add(textBlockY);
             TextBlock textBlockX = new TextBlock();
@@ -411,7 +408,7 @@ namespace AlwaysOnline.Model
             if (max == min)
                 max = min + 5;
             double step = (max - min) / 5;
-            double unit = foo(step, 1);
+            double unit = GetStepUnit(step, 1);
             if (unit == 0)
                 return;
             int posCount;
@@ -450,7 +447,7 @@ namespace AlwaysOnline.Model
         /// Truncates d to one significant digit and doubles it. 18.6 becomes 10 and then 20. 0.37
         /// gives n=1, rounds to 0.4 and returns 0.8.
         /// </summary>
-        private double foo(double d, int n)
+        private double GetStepUnit(double d, int n)
         {
             if (d == 0) return 0;
             else
@@ -477,8 +474,8 @@ namespace AlwaysOnline.Model
         /// </summary>
         private double GetMaxValue()
         {
-            var maxValue = flowInfo.Max(o => double.Parse(o.flowSize));
-            return maxValue;
+            return flowInfo.Max(o => double.Parse(o.flowSize));
+
         }
         /// <summary>
         /// The Y axis always starts at zero.

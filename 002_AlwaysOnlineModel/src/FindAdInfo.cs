@@ -18,7 +18,7 @@ namespace AlwaysOnline.Model
         /// <summary>
         /// 信息列表
         /// </summary>
-        [DataMember(Name = ("info"))] 
+        [DataMember(Name = "info")] 
         public ObservableCollection<AdInfo> info { get; set; }
         
     }
@@ -39,25 +39,25 @@ namespace AlwaysOnline.Model
         /// <summary>
         /// 模板价
         /// </summary>
-        [DataMember(Order = 2, Name = ("adPrice"))] 
+        [DataMember(Order = 2, Name = "adPrice")] 
         public string adPrice { get; set; }
 
         /// <summary>
         /// 广告名称
         /// </summary>
-        [DataMember(Order = 3, Name = ("adName"))] 
+        [DataMember(Order = 3, Name = "adName")] 
         public string adName { get; set; }
 
         /// <summary>
         /// 客户跳转链接地址
         /// </summary>
-        [DataMember(Order = 4, Name = ("adLinkUrl"))]
+        [DataMember(Order = 4, Name = "adLinkUrl")]
         public string adLinkUrl { get; set; }
         
         /// <summary>
         /// 广告简介
         /// </summary>
-        [DataMember(Order = 5, Name = ("adLintroduce"))]
+        [DataMember(Order = 5, Name = "adLintroduce")]
         public string adLintroduce { get; set; }
         
     }

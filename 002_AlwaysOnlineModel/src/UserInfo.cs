@@ -17,7 +17,7 @@ namespace AlwaysOnline.Model
         private string _url = "https://mobileaccess.example/";//认证服务器URL
 
         private bool _isFirstUse = true;//是否第一次打开应用
-        private bool _isShwoFlowBall = true;//是否显示流量浮球
+        private bool _isShowFlowBall = true;//是否显示流量浮球
 
         private bool _flowCeilingReminder = false;//月流量提醒开关
         /// <summary>
@@ -99,11 +99,11 @@ namespace AlwaysOnline.Model
 
         public Boolean IsShowFlowBall
         {
-            get { return _isShwoFlowBall; }
+            get { return _isShowFlowBall; }
             set { 
-               if(!_isShwoFlowBall.Equals(value))
+               if(!_isShowFlowBall.Equals(value))
                {
-                   _isShwoFlowBall = value;   
+                   _isShowFlowBall = value;   
                }
             }
         }
