@@ -67,9 +67,9 @@ namespace AlwaysOnline.Utils
             }
             catch (Exception)
             {
-                objResult = null;
-                return objResult;
+                return null;
             }
+
         }
 
         public static object ReadFromXml<T>(string varRevXmlString)
@@ -96,7 +96,6 @@ namespace AlwaysOnline.Utils
         {
             try
             {
-                string retStr = string.Empty;
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
                 using (Stream stream = new FileStream(varXmlPath,
                     FileMode.Create, FileAccess.Write, FileShare.Read))

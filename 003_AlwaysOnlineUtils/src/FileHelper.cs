@@ -20,20 +20,20 @@ namespace AlwaysOnline.Utils
                 Directory.CreateDirectory(dPath);
             DirectoryInfo sdir = new DirectoryInfo(sPath);
 
-            DirectoryInfo[] fileinfo = sdir.GetDirectories();
+            DirectoryInfo[] subDirectories = sdir.GetDirectories();
 
             CopyFile(sdir, dPath);
-            if (fileinfo.Length > 0)
+            if (subDirectories.Length > 0)
             {
-                foreach (DirectoryInfo fileInfo in fileinfo)
+                foreach (DirectoryInfo subDirectory in subDirectories)
                 {
-                    string sourcePath = fileInfo.FullName;
+                    string sourcePath = subDirectory.FullName;
                     string destPath = sourcePath.Replace(sPath, dPath);
                     if (!Directory.Exists(destPath))
                     {
                         Directory.CreateDirectory(destPath);
                     }
-                    CopyFile(fileInfo, destPath);
+                    CopyFile(subDirectory, destPath);
                     CopyDirectory(sourcePath, destPath);
                 }
             }
@@ -57,7 +57,7 @@ namespace AlwaysOnline.Utils
         {
             try
             {
-                string temp = string.Empty;
+                string result = string.Empty;
                 if (Encoding.Default.GetByteCount(str) <= n)
                 {
                     return str;
@@ -70,16 +70,17 @@ namespace AlwaysOnline.Utils
                     {
                         if (sChar[i] >= 0x4E00 && sChar[i] <= 0x9FA5)//utf-8的中文占3个字节，gb2312的中文2个字节
                         {
-                            temp += sChar[i];
+                            result += sChar[i];
                             byteCount += 2;
                         }
                         else
                         {
-                            temp += sChar[i];
+                            result += sChar[i];
                             byteCount++;
                         }
                     }
-                    return temp + "...";
+                    return result + "...";
+
                 }
             }
             catch

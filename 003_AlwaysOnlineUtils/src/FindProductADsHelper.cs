@@ -54,25 +54,22 @@ namespace AlwaysOnline.Utils
             try
             {
                 WebResponse result = myReq.GetResponse();
-                Int64 TotalBytes = result.ContentLength;
-                Stream ReceiveStream = result.GetResponseStream();
-                StreamReader sr = new System.IO.StreamReader(ReceiveStream);
+                Int64 contentLength = result.ContentLength;
+                Stream receiveStream = result.GetResponseStream();
+                StreamReader sr = new System.IO.StreamReader(receiveStream);
                 // 没有 Content-Length（如分块传输）时为 -1，读到流结束为止
                 MemoryStream whole = new MemoryStream();
-                if (TotalBytes < 0) ReceiveStream.CopyTo(whole);
-                byte[] bytes = TotalBytes < 0 ? whole.ToArray() : new byte[TotalBytes];
-                int startIndex = bytes.Length;
-                int ToatalBytes = 0;
+                if (contentLength < 0) receiveStream.CopyTo(whole);
+                byte[] bytes = contentLength < 0 ? whole.ToArray() : new byte[contentLength];
+                int remaining = bytes.Length;
+                int bytesRead = 0;
                 int streamlength = 0;
-                while (TotalBytes > 0)
+                while (contentLength > 0)
                 {
-                    streamlength = ReceiveStream.Read(bytes, ToatalBytes, startIndex);
+                    streamlength = receiveStream.Read(bytes, bytesRead, remaining);
                     if (streamlength == 0) { break; }
-                    ToatalBytes += streamlength;
-                    startIndex -= streamlength;
-                    float step_one = ToatalBytes / 1024.0f;
-                    float stepall = bytes.Length / 1024.0f;
-                    int progress = Convert.ToInt32((step_one / stepall) * 100);
+                    bytesRead += streamlength;
+                    remaining -= streamlength;
                 }
                 CreateDir(folderPath);
                 if (string.IsNullOrEmpty(fileName))
@@ -84,7 +81,8 @@ namespace AlwaysOnline.Utils
                 FileStream fs = new FileStream(tmpPath, FileMode.Create, FileAccess.Write);
                 fs.Write(bytes, 0, bytes.Length);
 
-                ReceiveStream.Close();
+                receiveStream.Close();
+
                 sr.Close();
                 fs.Close();
                 result.Close();

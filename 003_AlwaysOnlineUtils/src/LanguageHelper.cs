@@ -72,10 +72,10 @@ namespace AlwaysOnline.Utils
         public static string GetLanguage()
         {
             string locale;
-            string LetterLan = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-            if (m_NotTwoLetterLans.Contains(LetterLan))
+            string letterLan = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            if (m_NotTwoLetterLans.Contains(letterLan))
             {
-                locale = LetterLan 
+                locale = letterLan 
                     + "-"
                     + GetRegionInfoByLCID(System.Globalization.CultureInfo.CurrentUICulture.TextInfo.LCID);
 
@@ -134,11 +134,8 @@ namespace AlwaysOnline.Utils
         /// <returns></returns>
         public static bool IsZhCn()
         {
-            if (GetLanguage()=="zh-CN")
-            {
-                return true;
-            }
-            return false;
+            return GetLanguage() == "zh-CN";
+
         }
     }
 

@@ -238,11 +238,9 @@ namespace AlwaysOnline.Utils
             return path;
         }
 
-        #region USBCloudForDownloadDongle
         /// <summary>
         /// 特惠信息，用于记录最新更新的特惠信息
         /// </summary>
         static PreferentialInfo pInfo = null;
-        #endregion USBCloudForDownloadDongle
     }
 }

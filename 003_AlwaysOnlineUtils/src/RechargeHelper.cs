@@ -21,7 +21,8 @@ namespace AlwaysOnline.Utils
         {
             // The version argument is not used here, so every call rewrites the XML and
             // re-downloads images.
-            pInfo = WebSyncHelper. GoodsQuery( iccid,deviceid,  st);
+            pInfo = WebSyncHelper.GoodsQuery(iccid, deviceid, st);
+
 
             if (pInfo != null)
             { 

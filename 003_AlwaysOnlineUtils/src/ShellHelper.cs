@@ -84,9 +84,6 @@ namespace AlwaysOnline.Utils
             double width = w * scale;
             double height = h * scale;
 
-            double topPos = System.Windows.SystemParameters.WorkArea.Top + ((System.Windows.SystemParameters.WorkArea.Height - height) / 2);
-            double leftPos = System.Windows.SystemParameters.WorkArea.Left + ((System.Windows.SystemParameters.WorkArea.Width - width) / 2);
-
             if (width > sW)
             {
                 width = sW;
@@ -114,9 +111,7 @@ namespace AlwaysOnline.Utils
             #region 确定相对基准屏幕的坐标，会智能调整系统缩放比例
             double sW = System.Windows.SystemParameters.PrimaryScreenWidth;
             double sH = System.Windows.SystemParameters.PrimaryScreenHeight;
-            // This uses the literal 768 instead of StandardHeight, so changing StandardHeight does
-            // not affect control sizing.
-            double surfaceH = 768;
+            double surfaceH = StandardHeight;
             
             if (sW > sH)
             {
@@ -126,7 +121,8 @@ namespace AlwaysOnline.Utils
             {
                 surfaceH = sW;
             }
-            double scale = surfaceH / 768;
+            double scale = surfaceH / StandardHeight;
+
             double width = w * scale;
             double height = h * scale;
 

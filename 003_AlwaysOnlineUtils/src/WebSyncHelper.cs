@@ -30,7 +30,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
+            return ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
         }
         #endregion
 
@@ -56,7 +56,7 @@ namespace AlwaysOnline.Utils
 
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
+            return ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
         }
         #endregion
 
@@ -84,7 +84,7 @@ namespace AlwaysOnline.Utils
             
 
             //解析
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<InetAccessServicePlanInfo>(retStr);
+            return ConvertorHelper.FromJson<InetAccessServicePlanInfo>(retStr);
         }
         #endregion
 
@@ -103,7 +103,7 @@ namespace AlwaysOnline.Utils
             LogHelper.WriteLog(retStr);
             
             //解析
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
+            return ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
         }
         #endregion
 
@@ -133,16 +133,14 @@ namespace AlwaysOnline.Utils
 
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<AliveCheckInfo>(retStr);
+            return ConvertorHelper.FromJson<AliveCheckInfo>(retStr);
         }
         #endregion
         #region 关闭上网
         //返回接口数据实体
         public static ServiceStatusInfo CloseInternet(string iccid, string deviceid, string st)
         {
-            string s1 = iccid + deviceid + st;
-            string s2 = SHA256(s1);
-            string s = SHA256(s2);
+            string s = SHA256(SHA256(iccid + deviceid + st));
             
                 //拼接接口url
             string url = BaseURL_NEW + "deviceCloseInternet/closeInter?"
@@ -155,7 +153,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
+            return ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
         }
         #endregion
 
@@ -164,9 +162,7 @@ namespace AlwaysOnline.Utils
         public static PreferentialInfo ActivityCard(string iccid, string deviceid, string st)
         {
             //拼接接口url
-            string s1 = iccid + deviceid + st;
-            string s2 = SHA256(s1);
-            string s = SHA256(s2);
+            string s = SHA256(SHA256(iccid + deviceid + st));
             
             string lanversion = LanguageHelper.GetLanguage();
             if (lanversion.Contains("-"))
@@ -183,7 +179,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<PreferentialInfo>(retStr);
+            return ConvertorHelper.FromJson<PreferentialInfo>(retStr);
         }
         #endregion
 
@@ -200,7 +196,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
+            return ConvertorHelper.FromJson<ServiceStatusInfo>(retStr);
         }
         #endregion
 
@@ -209,16 +205,6 @@ namespace AlwaysOnline.Utils
         public static GoodsQueryInfo GoodsQuery(string iccid, string deviceid, string st)
         {
             //拼接接口url
-            string s1 = iccid + deviceid + st;
-            string s2 = SHA256(s1);
-            string s = SHA256(s2);
-
-            string lanversion = LanguageHelper.GetLanguage();
-            if (lanversion.Contains("-"))
-            {
-                lanversion = lanversion.Substring(lanversion.IndexOf("-") + 1);
-            }
-
             string url = BaseURL_NEW + "querygoods/querygoods?"
                 + string.Format("iccid={0}", iccid);
             LogHelper.WriteLog(url);
@@ -227,7 +213,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<GoodsQueryInfo>(retStr);
+            return ConvertorHelper.FromJson<GoodsQueryInfo>(retStr);
         }
         #endregion
 
@@ -236,16 +222,6 @@ namespace AlwaysOnline.Utils
         public static goodsOrderInfo GoodsOrder(string iccid, string deviceid, string st, string goodid)
         {
             //拼接接口url
-            string s1 = iccid + deviceid + st;
-            string s2 = SHA256(s1);
-            string s = SHA256(s2);
-
-            string lanversion = LanguageHelper.GetLanguage();
-            if (lanversion.Contains("-"))
-            {
-                lanversion = lanversion.Substring(lanversion.IndexOf("-") + 1);
-            }
-
             string url = BaseURL_NEW + "deviceorder/goodsorder?"
                 + string.Format("iccid={0}&goodId={1}&st={2}",
                 iccid, goodid,st);
@@ -255,7 +231,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<goodsOrderInfo>(retStr);
+            return ConvertorHelper.FromJson<goodsOrderInfo>(retStr);
         }
         #endregion
 
@@ -264,17 +240,6 @@ namespace AlwaysOnline.Utils
         public static PayMentInfomationQueryInfo payMentInfomationQuery(string iccid, string deviceid, string st,string orderID)
         {
             //拼接接口url
-            string s1 = iccid + deviceid + st;
-            string s2 = SHA256(s1);
-            string s = SHA256(s2);
-
-            string lanversion = LanguageHelper.GetLanguage();
-            if (lanversion.Contains("-"))
-            {
-                lanversion = lanversion.Substring(lanversion.IndexOf("-") + 1);
-            }
-
-            
             string url = BaseURL_NEW + "paymentquery/paymentquery?"
                 + string.Format("orderID={0}",
                 orderID);
@@ -284,7 +249,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<PayMentInfomationQueryInfo>(retStr);
+            return ConvertorHelper.FromJson<PayMentInfomationQueryInfo>(retStr);
         }
         #endregion
 
@@ -299,10 +264,6 @@ namespace AlwaysOnline.Utils
         public static FindAdInfo FindAd(string iccid, string deviceid, string st)
         {
             //拼接接口url
-            string s1 = iccid + deviceid + st;
-            string s2 = SHA256(s1);
-            string s = SHA256(s2);
-
             string lanversion = LanguageHelper.GetLanguage();
 
             string url = BaseURL_NEW + "find/findserver?"
@@ -314,7 +275,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<FindAdInfo>(retStr);
+            return ConvertorHelper.FromJson<FindAdInfo>(retStr);
         }
         #endregion
 
@@ -332,7 +293,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<PacketFlowInfo>(retStr);
+            return ConvertorHelper.FromJson<PacketFlowInfo>(retStr);
         }
 
         #endregion
@@ -358,7 +319,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<DayFlowQueryInfo>(retStr);
+            return ConvertorHelper.FromJson<DayFlowQueryInfo>(retStr);
         }
 
         #endregion
@@ -385,7 +346,7 @@ namespace AlwaysOnline.Utils
             string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<MonthFlowQueryInfo>(retStr);
+            return ConvertorHelper.FromJson<MonthFlowQueryInfo>(retStr);
         }
 
         #endregion
@@ -398,8 +359,8 @@ namespace AlwaysOnline.Utils
            string url = BaseURL_NEW + "detail/paydetailurl" ;
                 
             LogHelper.WriteLog(url);
-            HttpStatusCode status1 = HttpStatusCode.OK;
-            string retStr = SendPost(url, "",ref status1);
+            HttpStatusCode status = HttpStatusCode.OK;
+            string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
             return  retStr + string.Format("?iccid={0}&st={1}"
@@ -415,11 +376,11 @@ namespace AlwaysOnline.Utils
             string url = BaseURL_NEW + "findProductADs/queryList";
 
             LogHelper.WriteLog(url);
-            HttpStatusCode status1 = HttpStatusCode.OK;
-            string retStr = SendPost(url, "",ref status1);
+            HttpStatusCode status = HttpStatusCode.OK;
+            string retStr = SendPost(url, "",ref status);
             LogHelper.WriteLog(retStr);
 
-            return AlwaysOnline.Utils.ConvertorHelper.FromJson<ProductADsInfo>(retStr);
+            return ConvertorHelper.FromJson<ProductADsInfo>(retStr);
         }
         #endregion
 
@@ -472,13 +433,13 @@ namespace AlwaysOnline.Utils
         #region SIM SHA256 校验
         public static string SHA256(string str)
         {
-            byte[] paramArrayOfByte = Encoding.UTF8.GetBytes(str);
+            byte[] bytes = Encoding.UTF8.GetBytes(str);
 
-            paramArrayOfByte = new System.Security.Cryptography.SHA256CryptoServiceProvider().ComputeHash(paramArrayOfByte);
-            string str1 = "";
-            for (int i = 0; i < paramArrayOfByte.Length; i++)
-                str1 = str1 + paramArrayOfByte[i].ToString("x").PadLeft(2, '0');
-            return str1;
+            bytes = new System.Security.Cryptography.SHA256CryptoServiceProvider().ComputeHash(bytes);
+            string hex = "";
+            for (int i = 0; i < bytes.Length; i++)
+                hex = hex + bytes[i].ToString("x").PadLeft(2, '0');
+            return hex;
         }
         #endregion
 
