@@ -69,10 +69,9 @@ namespace AlwaysOnlineUpdate
 
             #region 禁止程序重复运行
 
-            bool flag;//记录是否已经启动该程序的某个实例
-
-            this.mutex = new System.Threading.Mutex(true, MyCompany, out flag);
-            if (!flag)
+            //记录是否已经启动该程序的某个实例
+            this.mutex = new System.Threading.Mutex(true, MyCompany, out bool createdNew);
+            if (!createdNew)
             {
                 this.Shutdown();
             }
@@ -90,18 +89,18 @@ namespace AlwaysOnlineUpdate
         }
         private bool Report(IntPtr hwnd, int lParam)
         {
-            string data = GetWndText(hwnd);
-            if (!string.IsNullOrEmpty(data))
+            string title = GetWndText(hwnd);
+            if (!string.IsNullOrEmpty(title))
             {
-                if (data == "AlwaysOnlineUpdate")
+                if (title == "AlwaysOnlineUpdate")
                 {
-                    string cname = "AlwaysOnlineUpdate";
-                    Process[] pss = Process.GetProcessesByName(cname);
-                    for (int i = 0; i < pss.Length; i++)
+                    string processName = "AlwaysOnlineUpdate";
+                    Process[] processes = Process.GetProcessesByName(processName);
+                    for (int i = 0; i < processes.Length; i++)
                     {
-                        int hizw;
-                        GetWindowThreadProcessId(hwnd, out hizw);
-                        if (hizw == pss[i].Id)
+                        GetWindowThreadProcessId(hwnd, out int processId);
+                        if (processId == processes[i].Id)
+
                         {
                             hwndPtr = hwnd;
                             isRun = true;

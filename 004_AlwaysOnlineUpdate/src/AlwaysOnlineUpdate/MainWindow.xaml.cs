@@ -84,7 +84,6 @@ namespace AlwaysOnlineUpdate
                     // Routes raw messages sent to this window's handle to WndProc, which is how
                     // MSG_UPDATE arrives.
                     source.AddHook(new HwndSourceHook(WndProc));
-                    IntPtr intPtr = new WindowInteropHelper(this).Handle;
                 }
             }
             catch(Exception ex)
@@ -115,11 +114,8 @@ namespace AlwaysOnlineUpdate
                             // window appears after that delay without blocking the UI thread.
                             Thread t = new Thread(new ThreadStart(delegate
                             {
-                                bool b = (new Func<bool>(delegate
-                                {
-                                    Thread.Sleep(500);
-                                    return true;
-                                }))();
+                                Thread.Sleep(500);
+
                                 dispatcher.BeginInvoke(new Action(delegate
                                 {
                                     UpdateWindow updateWindow = new UpdateWindow(0);

@@ -67,10 +67,10 @@ namespace AlwaysOnlineUpdate.Manage
             // A file already on disk whose hash matches completes without sending any request.
             if (File.Exists(varDirectory + download.FileName))
             {
-                string SHA256 = WebDataProvider.GetSHA256HashFromFile(varDirectory + download.FileName);
-                LogHelper.WriteLog("文件的SHA256:" + SHA256);
+                string fileHash = WebDataProvider.GetSHA256HashFromFile(varDirectory + download.FileName);
+                LogHelper.WriteLog("文件的SHA256:" + fileHash);
                 LogHelper.WriteLog("服务器上的SHA256:" + download.SHA256);
-                if (download.SHA256 == SHA256)
+                if (download.SHA256 == fileHash)
                 {
                     download.IsDownloading = false;
                     download.IsCompleted = true;
@@ -95,8 +95,7 @@ namespace AlwaysOnlineUpdate.Manage
                 //设置参数
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(download.DownLoadUrl);
 
-                System.Net.ServicePoint ssp = request.ServicePoint;
-                ssp.ConnectionLimit = 1000;
+                request.ServicePoint.ConnectionLimit = 1000;
 
                 request.KeepAlive = false;//链接是否设定长链接。Http/1.1特性
                 request.ProtocolVersion = HttpVersion.Version10;
@@ -280,9 +279,9 @@ namespace AlwaysOnlineUpdate.Manage
             string path = varDirectory + download.FileName;
             try
             {
-                string SHA256 = WebDataProvider.GetSHA256HashFromFile(path);
-                LogHelper.WriteLog("下载文件的SHA256:" + SHA256);
-                if (!string.IsNullOrEmpty(download.SHA256) && download.SHA256 == SHA256)
+                string fileHash = WebDataProvider.GetSHA256HashFromFile(path);
+                LogHelper.WriteLog("下载文件的SHA256:" + fileHash);
+                if (!string.IsNullOrEmpty(download.SHA256) && download.SHA256 == fileHash)
                 {
                     return true;
                 }
@@ -300,54 +299,52 @@ namespace AlwaysOnlineUpdate.Manage
         /// Formats a byte count with two decimals. For example, 2048 gives "2.00 KB" and 800 gives
         /// "800.00 B".
         /// </summary>
-        private string InitBytes(double TotalBytes)
+        private string InitBytes(double totalBytes)
         {
-            if (TotalBytes > 1024 * 1024 * 1024) //GB
+            if (totalBytes > 1024 * 1024 * 1024) //GB
             {
-                TotalBytes = TotalBytes / 1073741824.0;
-                return string.Format("{0} GB", TotalBytes.ToString("0.00"));
+                totalBytes = totalBytes / 1073741824.0;
+                return string.Format("{0} GB", totalBytes.ToString("0.00"));
             }
-            else if (TotalBytes > 1024 * 1024) //MB
+            else if (totalBytes > 1024 * 1024) //MB
             {
-                TotalBytes = TotalBytes / 1048576.0;
-                return string.Format("{0} MB", TotalBytes.ToString("0.00"));
+                totalBytes = totalBytes / 1048576.0;
+                return string.Format("{0} MB", totalBytes.ToString("0.00"));
             }
-            else if (TotalBytes > 1024) //KB
+            else if (totalBytes > 1024) //KB
             {
-                TotalBytes = TotalBytes / 1024;
-                return string.Format("{0} KB", TotalBytes.ToString("0.00"));
+                totalBytes = totalBytes / 1024;
+                return string.Format("{0} KB", totalBytes.ToString("0.00"));
             }
             else
             {
-                return string.Format("{0} B", TotalBytes.ToString("0.00"));
+                return string.Format("{0} B", totalBytes.ToString("0.00"));
             }
         }
         /// <summary>
         /// Reports the bytes written since the previous call, with no division by elapsed time. For
         /// example, 512000 after 409600 gives 102400, shown as "100.00 KB/s".
         /// </summary>
-        private string InitSpeed(long DownloadBytes)
+        private string InitSpeed(long fileLength)
         {
-            double Speed;
+            double speed;
             lock (syncObject)
             {
-                long tb = DownloadBytes - downloadedBytes;
-                Speed = tb * 1000d / 1000d; //算出下载速度 
-                downloadedBytes = DownloadBytes;
+                speed = fileLength - downloadedBytes; //算出下载速度 
+                downloadedBytes = fileLength;
             }
-            if (!double.TryParse(Speed.ToString(), out Speed))
-                Speed = 0.0;
-            if (Speed > 1024 * 1024) //MB/S
+            if (speed > 1024 * 1024) //MB/S
             {
-                Speed = Speed / 1048576.0;
-                return string.Format("{0} MB/s", Speed.ToString("0.00"));
+                speed = speed / 1048576.0;
+                return string.Format("{0} MB/s", speed.ToString("0.00"));
             }
-            else if (Speed > 1024) //KB/S
+            else if (speed > 1024) //KB/S
             {
-                Speed = Speed / 1024;
-                return string.Format("{0} KB/s", Speed.ToString("0.00"));
+                speed = speed / 1024;
+                return string.Format("{0} KB/s", speed.ToString("0.00"));
             }
-            return string.Format("{0} B/s", Speed.ToString("0.00"));
+            return string.Format("{0} B/s", speed.ToString("0.00"));
+
         }
 
         /// <summary>

@@ -19,7 +19,8 @@ namespace AlwaysOnlineUpdate.UI
             btnCancel.Content = lan.GetMutiLanguageText("Update Btn Reminder me later");
             btnEnter.Content = lan.GetMutiLanguageText("Update Btn Download and Install");
             // Without the ask-update flag the user cannot postpone: only download remains.
-            if (WebDataProvider.IsAskUpdate == false)
+            if (!WebDataProvider.IsAskUpdate)
+
             {
                 btnCancel.Visibility = Visibility.Collapsed;
             }

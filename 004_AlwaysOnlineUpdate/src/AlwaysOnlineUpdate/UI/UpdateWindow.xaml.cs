@@ -23,7 +23,7 @@ namespace AlwaysOnlineUpdate.UI
 
         bool IsClosing = false;
 
-        System.Windows.Threading.DispatcherTimer dt = new System.Windows.Threading.DispatcherTimer();
+        System.Windows.Threading.DispatcherTimer installTimer = new System.Windows.Threading.DispatcherTimer();
 
         int progress = 0;
 
@@ -81,9 +81,9 @@ namespace AlwaysOnlineUpdate.UI
                 string strPathFile = Path.Combine(strFilePath2, "Setup.exe");
                 LogHelper.WriteLog("开始启动安装包");
                 GlobalVar.ProcessID = StartProcess.PlayEXE(strPathFile, strFilePath2, GlobalVar.download.InstallCMD);
-                dt.Interval = TimeSpan.FromSeconds(1);
-                dt.Tick += dt_Tick;
-                dt.Start();
+                installTimer.Interval = TimeSpan.FromSeconds(1);
+                installTimer.Tick += InstallTimer_Tick;
+                installTimer.Start();
             }
         }
 
@@ -105,10 +105,10 @@ namespace AlwaysOnlineUpdate.UI
 
                     FileDownLoad.Instance.PauseDownload(GlobalVar.download);
 
-                    PromptWin pw = new PromptWin();
-                    pw.Owner = this;
+                    PromptWin promptWin = new PromptWin();
+                    promptWin.Owner = this;
 
-                    if (pw.ShowDialog().GetValueOrDefault())
+                    if (promptWin.ShowDialog().GetValueOrDefault())
                     {
                         string strFilePath0 = AppDomain.CurrentDomain.BaseDirectory + "AlwaysOnline.exe";
                         StartProcess.PlayEXE(strFilePath0, strFilePath0, "disconnect");
@@ -128,16 +128,16 @@ namespace AlwaysOnlineUpdate.UI
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             if (Environment.TickCount - systickCount < 1500) { return; }
-            systickCount = Environment.TickCount; ;
+            systickCount = Environment.TickCount;
             // The caption stays "Cancel" after a finished install or a failed download, so the
             // prompt is asked only while a download runs.
             if (btnCancel.Content.ToString() == languageHelper.GetMutiLanguageText("Update Btn Cancel") && GlobalVar.download.IsDownloading)
             {
                 FileDownLoad.Instance.PauseDownload(GlobalVar.download);
-                PromptWin pw = new PromptWin();
-                pw.Owner = this;
+                PromptWin promptWin = new PromptWin();
+                promptWin.Owner = this;
 
-                if (pw.ShowDialog().GetValueOrDefault())
+                if (promptWin.ShowDialog().GetValueOrDefault())
                 {
                     IsClosing = true;
                     this.Close();
@@ -181,10 +181,10 @@ namespace AlwaysOnlineUpdate.UI
             if (Environment.TickCount - systickCount < 1500) { return; }
             systickCount = Environment.TickCount;
             FileDownLoad.Instance.PauseDownload(GlobalVar.download);
-            PromptWin pw = new PromptWin();
-            pw.Owner = this;
+            PromptWin promptWin = new PromptWin();
+            promptWin.Owner = this;
 
-            if (pw.ShowDialog().GetValueOrDefault())
+            if (promptWin.ShowDialog().GetValueOrDefault())
             {
                 IsClosing = true;
                 string strFilePath = AppDomain.CurrentDomain.BaseDirectory + "AlwaysOnline.exe";
@@ -285,9 +285,9 @@ namespace AlwaysOnlineUpdate.UI
                         txtPercent.Text = progress.ToString("N0");
                         LogHelper.WriteLog("开始启动安装包");
                         GlobalVar.ProcessID = StartProcess.PlayEXE(strPathFile, strFilePath, GlobalVar.download.InstallCMD);
-                        dt.Interval = TimeSpan.FromSeconds(1);
-                        dt.Tick += dt_Tick;
-                        dt.Start();
+                        installTimer.Interval = TimeSpan.FromSeconds(1);
+                        installTimer.Tick += InstallTimer_Tick;
+                        installTimer.Start();
                     }
                 }
                 else
@@ -313,12 +313,12 @@ namespace AlwaysOnlineUpdate.UI
                 btnUpdateState.Content = languageHelper.GetMutiLanguageText("Update Btn Sure");
             }));
         }
-        private void UpdateFinish(bool IsDownloadSuccess = true)
+        private void UpdateFinish(bool isDownloadSuccess = true)
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 txtPercent.Text = progress.ToString("N0");
-                dt.Stop();
+                installTimer.Stop();
                 btnCancel.Visibility = Visibility.Visible;
                 gridUpdateNote.Visibility = Visibility.Visible;
                 gridUpdate.Visibility = Visibility.Hidden;
@@ -327,7 +327,7 @@ namespace AlwaysOnlineUpdate.UI
                 spUpdate.Margin = new Thickness(0, 35, 0, 0);
                 System.IO.Directory.Delete(Path.Combine(GlobalVar.RemarkFolder, "TempClientUpDate"), true);
                 System.IO.File.Delete(GlobalVar.RemarkFolder + GlobalVar.download.FileName);
-                if (IsDownloadSuccess)
+                if (isDownloadSuccess)
                 {
                     if (GlobalVar.UpdateVersion == RegistryHelper.GetVersion())
                     {
@@ -364,7 +364,7 @@ namespace AlwaysOnlineUpdate.UI
             }));
         }
 
-        private void dt_Tick(object sender, EventArgs e)
+        private void InstallTimer_Tick(object sender, EventArgs e)
         {
             if (progress <= 80)
             {
@@ -375,8 +375,9 @@ namespace AlwaysOnlineUpdate.UI
                 if (!String.IsNullOrEmpty(GlobalVar.ProcessID))
                 {
                     bool isRunning = false;
-                    System.Diagnostics.Process[] pss = System.Diagnostics.Process.GetProcesses();
-                    foreach (System.Diagnostics.Process p in pss)
+                    System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
+                    foreach (System.Diagnostics.Process p in processes)
+
                     {
                         if (p.Id == int.Parse(GlobalVar.ProcessID))
                         {
