@@ -502,7 +502,7 @@ namespace SIMMobileBroadbandLibrary
             {
                 SIMLog.Log("GetDeviceReadyState Begin");
 
-                MBN_READY_DER_STATE bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_OFF;
+                MBN_READY_DER_STATE readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_OFF;
 
                 // Each public query builds a fresh interface manager instead of using the fields
                 // set by initialization, so it works even when SIMMobileBroadbandInitialize has
@@ -520,35 +520,35 @@ namespace SIMMobileBroadbandLibrary
                 switch (mobileInterfaces[0].GetReadyState())
                 {
                     case MBN_READY_STATE.MBN_READY_STATE_OFF:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_OFF;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_OFF;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_INITIALIZED:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_INITIALIZED;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_INITIALIZED;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_SIM_NOT_INSERTED:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_SIM_NOT_INSERTED;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_SIM_NOT_INSERTED;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_BAD_SIM:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_BAD_SIM;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_BAD_SIM;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_FAILURE:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_FAILURE;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_FAILURE;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_NOT_ACTIVATED:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_NOT_ACTIVATED;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_NOT_ACTIVATED;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_DEVICE_LOCKED:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_DEVICE_LOCKED;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_DEVICE_LOCKED;
                         break;
                     case MBN_READY_STATE.MBN_READY_STATE_DEVICE_BLOCKED:
-                        bReadyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_DEVICE_BLOCKED;
+                        readyDerState = MBN_READY_DER_STATE.MBN_READY_DER_STATE_DEVICE_BLOCKED;
                         break;
                 }
 
-                SIMLog.Log("GetDeviceReadyState State = " + bReadyDerState.ToString());
+                SIMLog.Log("GetDeviceReadyState State = " + readyDerState.ToString());
                 SIMLog.Log("GetDeviceReadyState End");
 
-                return bReadyDerState;
+                return readyDerState;
             }
 
             catch (Exception e)
@@ -584,11 +584,10 @@ namespace SIMMobileBroadbandLibrary
                 subInfo = mobileInterfaces[0].GetSubscriberInformation();              
 
                 string strConfigFilePath = System.AppDomain.CurrentDomain.BaseDirectory + "Resources\\Config\\SIMMobileBroadbandLibraryConfig.xml";
-                ConfigurationInfo mConfigurationInfo = new ConfigurationInfo();
                 // The config file is read again on every call, from the folder the application
                 // starts in. A missing file, or a null result from ReadFromXmlPath, makes the next
                 // line throw, and the method then returns "".
-                mConfigurationInfo = XmlHelper.ReadFromXmlPath<ConfigurationInfo>(strConfigFilePath) as ConfigurationInfo;
+                ConfigurationInfo mConfigurationInfo = XmlHelper.ReadFromXmlPath<ConfigurationInfo>(strConfigFilePath) as ConfigurationInfo;
 
                 string strICCID = "";
                 if (mConfigurationInfo.IsTwentyBit)
@@ -642,8 +641,7 @@ namespace SIMMobileBroadbandLibrary
 
                 subInfo = mobileInterfaces[0].GetSubscriberInformation();
 
-                string strIMSI = "";
-                strIMSI = subInfo.SubscriberID;
+                string strIMSI = subInfo.SubscriberID;
 
                 SIMLog.Log("GetSubscriberInformationIMSI IMSI = " + strIMSI);
                 SIMLog.Log("GetSubscriberInformationIMSI End");
@@ -768,7 +766,7 @@ namespace SIMMobileBroadbandLibrary
 
                 // string.IsNullOrEmpty already covers the empty-string test. A null or empty name
                 // falls back to a fixed default profile name.
-                if (ProfileName == "" || string.IsNullOrEmpty(ProfileName))
+                if (string.IsNullOrEmpty(ProfileName))
                 {
                     ProfileName = "中国联通CU-GSM";
                 }
@@ -876,7 +874,7 @@ namespace SIMMobileBroadbandLibrary
             {
                 SIMLog.Log("CreateConnectionProfileNew Begin");
 
-                if (ProfileName == "" || string.IsNullOrEmpty(ProfileName))
+                if (string.IsNullOrEmpty(ProfileName))
                 {
                     ProfileName = "中国联通CU-GSM";
                 }
@@ -912,10 +910,9 @@ namespace SIMMobileBroadbandLibrary
 	                                                <DisplayProviderName xmlns=""http://www.microsoft.com/networking/WWAN/profile/v2"">{5}</DisplayProviderName>
                                                     </MBNProfile>";
 
-                string profileXml = null;
                 // The home provider name fills both HomeProviderName and the v2
                 // DisplayProviderName, so placeholders {3} and {5} always carry the same text.
-                profileXml = string.Format(profileXml_v1, ProfileName, mSubInfo.SubscriberID, strICCID, mProvider.providerName, strAPN, mProvider.providerName);
+                string profileXml = string.Format(profileXml_v1, ProfileName, mSubInfo.SubscriberID, strICCID, mProvider.providerName, strAPN, mProvider.providerName);
 
                 //SimIccID 有问题导致不能创建Profile，但是还不至于失败
                 string profileXml_v1_backup = @"<?xml version=""1.0""?>
@@ -994,7 +991,7 @@ namespace SIMMobileBroadbandLibrary
             {
                 SIMLog.Log("UpdateConnectionProfileNew Begin");
 
-                if (ProfileName == "" || string.IsNullOrEmpty(ProfileName))
+                if (string.IsNullOrEmpty(ProfileName))
                 {
                     ProfileName = "中国联通CU-GSM";
                 }
@@ -1030,8 +1027,7 @@ namespace SIMMobileBroadbandLibrary
 	                                                <DisplayProviderName xmlns=""http://www.microsoft.com/networking/WWAN/profile/v2"">{5}</DisplayProviderName>
                                                     </MBNProfile>";
 
-                string profileXml = null;
-                profileXml = string.Format(profileXml_v1, ProfileName, mSubInfo.SubscriberID, strICCID, mProvider.providerName, strAPN, mProvider.providerName);
+                string profileXml = string.Format(profileXml_v1, ProfileName, mSubInfo.SubscriberID, strICCID, mProvider.providerName, strAPN, mProvider.providerName);
 
                 //SimIccID 有问题导致不能创建Profile，但是还不至于失败
                 string profileXml_v1_backup = @"<?xml version=""1.0""?>
@@ -1109,7 +1105,7 @@ namespace SIMMobileBroadbandLibrary
             {
                 SIMLog.Log("DeleteConnectionProfile Begin");
 
-                if (ProfileName == "" || string.IsNullOrEmpty(ProfileName))
+                if (string.IsNullOrEmpty(ProfileName))
                 {
                     ProfileName = "中国联通CU-GSM";
                 }
@@ -1240,7 +1236,7 @@ namespace SIMMobileBroadbandLibrary
 
                 // NONE is kept for any activation state outside the five listed, and it is also
                 // what the catch returns on failure.
-                MBN_CONNECT_STATE bConnectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_NONE;
+                MBN_CONNECT_STATE connectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_NONE;
                 MBN_ACTIVATION_STATE state;
                 string profileName;
                 pMbnConnection.GetConnectionState(out state, out profileName);
@@ -1248,26 +1244,26 @@ namespace SIMMobileBroadbandLibrary
                 switch (state)
                 {
                     case MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_NONE:
-                        bConnectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_NONE;
+                        connectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_NONE;
                         break;
                     case MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATED:
-                        bConnectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATED;
+                        connectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATED;
                         break;
                     case MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_ACTIVATING:
-                        bConnectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATING;
+                        connectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATING;
                         break;
                     case MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_DEACTIVATED:
-                        bConnectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_DEACTIVATED;
+                        connectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_DEACTIVATED;
                         break;
                     case MBN_ACTIVATION_STATE.MBN_ACTIVATION_STATE_DEACTIVATING:
-                        bConnectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_DEACTIVATING;
+                        connectState = MBN_CONNECT_STATE.MBN_CONNECT_STATE_DEACTIVATING;
                         break;
                 }
 
-                SIMLog.Log("ConnectState State = " + bConnectState.ToString());
+                SIMLog.Log("ConnectState State = " + connectState.ToString());
                 SIMLog.Log("ConnectState End");
 
-                return bConnectState;
+                return connectState;
             }
 
             catch (Exception e)
@@ -1291,7 +1287,7 @@ namespace SIMMobileBroadbandLibrary
              {
                 SIMLog.Log("ConnectNet Begin");
 
-                if (ProfileName == "" || string.IsNullOrEmpty(ProfileName))
+                if (string.IsNullOrEmpty(ProfileName))
                 {
                     ProfileName = "中国联通CU-GSM";
                 }
@@ -1306,7 +1302,7 @@ namespace SIMMobileBroadbandLibrary
 
                 SIMLog.Log("ConnectNet Initialize");
 
-                bool bFlag = false;
+                bool isConnected = false;
                 
                 // ConnectState opens its own interface manager and returns NONE on any failure, so
                 // a failed state query here is treated as "not connected" and the code goes on to
@@ -1317,10 +1313,10 @@ namespace SIMMobileBroadbandLibrary
                 if (state == MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATED || state == MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATING)
                 {
                     SIMLog.Log("ConnectNet State = " + state.ToString());
-                    bFlag = true;
+                    isConnected = true;
                 }
 
-                if (!bFlag)
+                if (!isConnected)
                 {
                     SIMLog.Log("ConnectNet Profile");
 
@@ -1354,8 +1350,7 @@ namespace SIMMobileBroadbandLibrary
 	                                                <DisplayProviderName xmlns=""http://www.microsoft.com/networking/WWAN/profile/v2"">{5}</DisplayProviderName>
                                                     </MBNProfile>";
 
-                    string profileXml = null;
-                    profileXml = string.Format(profileXml_in_v1, ProfileName, mSubInfo.SubscriberID, strICCID, mProvider.providerName, strAPN, mProvider.providerName);
+                    string profileXml = string.Format(profileXml_in_v1, ProfileName, mSubInfo.SubscriberID, strICCID, mProvider.providerName, strAPN, mProvider.providerName);
 
                     //SimIccID 有问题导致不能创建Profile，但是还不至于失败
                     string profileXml_in_backup_v1 = @"<?xml version=""1.0""?>
@@ -1387,7 +1382,7 @@ namespace SIMMobileBroadbandLibrary
                         + " APN = " + strAPN
                         + " HomeProviderName = " + mProvider.providerName);
 
-                    uint val__ = 0;
+                    uint requestId = 0;
 
                     try
                     {
@@ -1396,7 +1391,7 @@ namespace SIMMobileBroadbandLibrary
                         // The connection uses a temporary profile built from the XML, not a stored
                         // profile found by name. Connect returning without an exception gives
                         // ERROR_OK even though the connection itself may still be in progress.
-                        pMbnConnection.Connect(MBN_CONNECTION_MODE.MBN_CONNECTION_MODE_TMP_PROFILE, profileXml, out val__);
+                        pMbnConnection.Connect(MBN_CONNECTION_MODE.MBN_CONNECTION_MODE_TMP_PROFILE, profileXml, out requestId);
 
                         SIMLog.Log("ConnectNet End");
 
@@ -1410,7 +1405,7 @@ namespace SIMMobileBroadbandLibrary
                         // This retry runs only when the v1 profile connect throws. If this second
                         // Connect also throws, the exception goes to the outer catch and becomes
                         // an error code there.
-                        pMbnConnection.Connect(MBN_CONNECTION_MODE.MBN_CONNECTION_MODE_TMP_PROFILE, profileXml_backup, out val__);
+                        pMbnConnection.Connect(MBN_CONNECTION_MODE.MBN_CONNECTION_MODE_TMP_PROFILE, profileXml_backup, out requestId);
 
                         SIMLog.Log("ConnectNet End");
 
@@ -1484,24 +1479,24 @@ namespace SIMMobileBroadbandLibrary
 
                 SIMLog.Log("DisconnectNet Initialize");
 
-                bool bFlag = false;
+                bool isConnected = false;
 
                 MBN_CONNECT_STATE state = ConnectState();
                 if (state == MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATED || state == MBN_CONNECT_STATE.MBN_CONNECT_STATE_ACTIVATING)
                 {
                     SIMLog.Log("DisconnectNet State = " + state.ToString());
-                    bFlag = true;
+                    isConnected = true;
                 }
 
                 // Disconnect is issued only while the connection is activated or activating. In
                 // any other state the method returns true without calling the modem.
-                if (bFlag)
+                if (isConnected)
                 {
                     SIMLog.Log("DisconnectNet ......");
 
-                    uint val__ = 0;
+                    uint requestId = 0;
 
-                    pMbnConnection.Disconnect(out val__);
+                    pMbnConnection.Disconnect(out requestId);
 
                     SIMLog.Log("DisconnectNet End");
                 }
@@ -1531,7 +1526,7 @@ namespace SIMMobileBroadbandLibrary
 
                 // A state outside OFF and ON leaves this default in place, so the radio is
                 // switched off.
-                MBN_RADIO MBN_radioState = MBN_RADIO.MBN_RADIO_OFF;
+                MBN_RADIO radioState = MBN_RADIO.MBN_RADIO_OFF;
 
                 MbnInterfaceManager mbnInfMgr = new MbnInterfaceManager();
 
@@ -1548,10 +1543,10 @@ namespace SIMMobileBroadbandLibrary
                 switch (state)
                 {
                     case MBN_RADIO_STATE.MBN_RADIO_OFF_STATE:
-                        MBN_radioState = MBN_RADIO.MBN_RADIO_OFF;
+                        radioState = MBN_RADIO.MBN_RADIO_OFF;
                         break;
                     case MBN_RADIO_STATE.MBN_RADIO_ON_STATE:
-                        MBN_radioState = MBN_RADIO.MBN_RADIO_ON;
+                        radioState = MBN_RADIO.MBN_RADIO_ON;
                         break;
                 }
 
@@ -1560,7 +1555,7 @@ namespace SIMMobileBroadbandLibrary
 
                 // The call only sends the request. The result arrives later through
                 // SetSoftwareRadioStateCompleteCallBack, and requestId is not kept.
-                mRadio.SetSoftwareRadioState(MBN_radioState, out requestId);
+                mRadio.SetSoftwareRadioState(radioState, out requestId);
 
                 SIMLog.Log("SetSoftwareRadioStateDev End");
             }
@@ -1688,23 +1683,13 @@ namespace SIMMobileBroadbandLibrary
                 SIMLog.Log("GetSignalStrengthDevice Initialize");
                 SIMLog.Log("GetSignalStrengthDevice ......");
 
-                // ExactValue is the raw signal value from the modem, and it is what the method
-                // returns.
-                Int32 ExactValue = (Int32)signalDetails.GetSignalStrength();
+                // The raw signal value from the modem is what the method returns.
+                Int32 signalStrength = (Int32)signalDetails.GetSignalStrength();
 
-                Int32 objSignalStrength = 0;
-                // GetSignalStrength is called a second time here, so this value and ExactValue can
-                // differ if the signal changes between the two calls.
-                Int32.TryParse((signalDetails.GetSignalStrength()).ToString(), out objSignalStrength);
-                // This scales the value onto 0–100 by dividing by 16. For example, a raw value of
-                // 8 gives (8 / 16.0) * 100 = 50. The scaled value is only computed here and is not
-                // returned.
-                objSignalStrength = Convert.ToInt32((objSignalStrength / 16.0f) * 100);
-
-                SIMLog.Log("GetSignalStrengthDevice Signal = " + ExactValue.ToString());
+                SIMLog.Log("GetSignalStrengthDevice Signal = " + signalStrength.ToString());
                 SIMLog.Log("GetSignalStrengthDevice End");
 
-                return ExactValue;
+                return signalStrength;
             }
 
             catch (Exception e)
@@ -1740,11 +1725,11 @@ namespace SIMMobileBroadbandLibrary
 
                 // The data class is a bit mask. When several classes are set, such as HSDPA with
                 // HSUPA, only the highest bit is kept, and that class is reported.
-                uint bBestDataClass = registration.GetCurrentDataClass();
-                while ((bBestDataClass & (bBestDataClass - 1)) != 0)
-                    bBestDataClass &= bBestDataClass - 1;
+                uint bestDataClass = registration.GetCurrentDataClass();
+                while ((bestDataClass & (bestDataClass - 1)) != 0)
+                    bestDataClass &= bestDataClass - 1;
 
-                switch (bBestDataClass)
+                switch (bestDataClass)
                 {
                     case (uint)MBN_DATA_CLASS.MBN_DATA_CLASS_NONE:
                         state = MBN_SIGNAL_DATA_CLASS.MBN_SIGNAL_DATA_CLASS_NONE;

@@ -422,7 +422,7 @@ namespace SIMMobileBroadbandLibrary
             return m_SIMMobileBroadband.GetCurrentSignalDataClass();
         }
 
-        public void Fun()
+        public void ReadAccountRadioState()
         {
             IReadOnlyList<string> accountIds = MobileBroadbandAccount.AvailableNetworkAccountIds;
             MobileBroadbandAccount account = MobileBroadbandAccount.CreateFromNetworkAccountId(accountIds[0]);
