@@ -1,5 +1,5 @@
 // Stand-in for the few WinRT Windows.Networking.NetworkOperators members that
-// SIMMobileBroadbandObject.Fun calls, backed by the simulated modem of the Mobile Broadband stand-in.
+// SIMMobileBroadbandObject.ReadAccountRadioState calls, backed by the simulated modem of the Mobile Broadband stand-in.
 using System;
 using System.Collections.Generic;
 using Microsoft.MBN;
