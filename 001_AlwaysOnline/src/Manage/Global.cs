@@ -108,7 +108,7 @@ namespace AlwaysOnline.Manage
 
         public static string WebsitePath = AppDomain.CurrentDomain.BaseDirectory + "\\Website\\WebsiteInfo.xml";
         public static string UpdateVersion { get { return WebDataProvider.UpdateVersion; } }
-        public static bool IsJumpAutoUdate = false;
+        public static bool IsJumpAutoUpdate = false;
         public static bool IsAskUpdate { get { return WebDataProvider.IsAskUpdate; } }
         public static CardType MyCardType = CardType.PrivateCard;
         /// <summary>

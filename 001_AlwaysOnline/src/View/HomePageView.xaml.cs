@@ -143,12 +143,12 @@ namespace AlwaysOnline.View
                     if (monthFlowQueryInfo == null || monthFlowQueryInfo.retCode != "1" || monthFlowQueryInfo.flowInfo == null || monthFlowQueryInfo.flowInfo.Count == 0)
                     {
                         this.tbNoDetail.Visibility = Visibility.Visible;
-                        this.cav.Children.Clear();
+                        this.chartCanvas.Children.Clear();
                     }
                     else
                     {
                         this.tbNoDetail.Visibility = Visibility.Collapsed;
-                        monthFlowQueryInfo.DrawCurveGroup(cav);
+                        monthFlowQueryInfo.DrawCurveGroup(chartCanvas);
                     }
                     // The loading animation is removed in both branches.
                     this.bdrAnimation.Child = null;
