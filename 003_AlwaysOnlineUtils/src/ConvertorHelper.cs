@@ -72,12 +72,12 @@ namespace AlwaysOnline.Utils
 
         }
 
-        public static object ReadFromXml<T>(string varRevXmlString)
+        public static object ReadFromXml<T>(string varXmlPath)
         {
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(T));
-                using (Stream stream = new FileStream(varRevXmlString,
+                using (Stream stream = new FileStream(varXmlPath,
                     FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     T retObj = (T)serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
@@ -108,7 +108,7 @@ namespace AlwaysOnline.Utils
             {
             }
         }
-        public static object ReadFromXml2<T>(string varRevXmlString)
+        public static object ReadFromXmlString<T>(string varRevXmlString)
         {
             try
             {
@@ -125,7 +125,7 @@ namespace AlwaysOnline.Utils
             }
         }
 
-        public static string WriteToXml2<T>(T varObj)
+        public static string WriteToXmlString<T>(T varObj)
         {
             try
             {
