@@ -11,16 +11,16 @@ namespace SIMMobileBroadbandLibrary
     class XmlHelper
     {
         //Load XML from File
-        public static object ReadFromXmlPath<T>(string varRevXmlString)
+        public static object ReadFromXmlPath<T>(string varXmlPath)
         {
             try
             {
-                if (File.Exists(varRevXmlString))
+                if (File.Exists(varXmlPath))
                 {
                     XmlSerializer varXMLSerializer = new XmlSerializer(typeof(T));
                     // FileShare.ReadWrite lets this open a file that another process still holds
                     // open for writing.
-                    using (Stream reader = new FileStream(varRevXmlString, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (Stream reader = new FileStream(varXmlPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         T varTypedObj = (T)varXMLSerializer.Deserialize(reader);
                         reader.Close();
