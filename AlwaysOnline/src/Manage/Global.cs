@@ -59,7 +59,7 @@ namespace AlwaysOnline.Manage
             #region 根据开关切换地址
             // The service base address comes from the User.xml in the install folder, not from the
             // per-user copy read above.
-            UserInfo loginUserTmp = ConvertorHelper.ReadFromXml<UserInfo>(AppDomain.CurrentDomain.BaseDirectory + "Resources\\Config" + "\\" + "User.xml") as UserInfo;
+            UserInfo loginUserTmp = ConvertorHelper.ReadFromXml<UserInfo>(AppDomain.CurrentDomain.BaseDirectory + "Resources\\Config\\User.xml") as UserInfo;
             WebSyncHelper.BaseURL_NEW = loginUserTmp.Url;
             WebSyncHelper.BaseURL = loginUserTmp.Url;
             #endregion
