@@ -177,7 +177,6 @@ namespace AlwaysOnline
                         // is used.
                         GetWindowThreadProcessId(hwnd, out int id);
                         if (id == processes[i].Id) {
-
                             hwndPtr = hwnd;
                             isRun = true;
                         }

@@ -475,7 +475,6 @@ namespace AlwaysOnline.Model
         private double GetMaxValue()
         {
             return flowInfo.Max(o => double.Parse(o.flowSize));
-
         }
         /// <summary>
         /// The Y axis always starts at zero.

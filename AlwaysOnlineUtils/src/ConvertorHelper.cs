@@ -69,7 +69,6 @@ namespace AlwaysOnline.Utils
             {
                 return null;
             }
-
         }
 
         public static object ReadFromXml<T>(string varXmlPath)

@@ -80,7 +80,6 @@ namespace AlwaysOnline.Utils
                         }
                     }
                     return result + "...";
-
                 }
             }
             catch

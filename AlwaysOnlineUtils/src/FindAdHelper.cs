@@ -82,7 +82,6 @@ namespace AlwaysOnline.Utils
                 fs.Write(bytes, 0, bytes.Length);
 
                 receiveStream.Close();
-
                 sr.Close();
                 fs.Close();
                 result.Close();

@@ -135,7 +135,6 @@ namespace AlwaysOnline.Utils
         public static bool IsZhCn()
         {
             return GetLanguage() == "zh-CN";
-
         }
     }
 

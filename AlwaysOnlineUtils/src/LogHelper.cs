@@ -96,7 +96,6 @@ namespace AlwaysOnline.Utils
             // isWriteLog is a public static switch, so setting it to false anywhere silences every
             // WriteLog call in the process.
             if (isWriteLog)
-
             {
                 try
                 {

@@ -23,7 +23,6 @@ namespace AlwaysOnline.Utils
             // re-downloads images.
             pInfo = WebSyncHelper.GoodsQuery(iccid, deviceid, st);
 
-
             if (pInfo != null)
             { 
                 if (pInfo.info != null && pInfo.info.Count > 0)

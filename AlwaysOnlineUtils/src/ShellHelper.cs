@@ -122,7 +122,6 @@ namespace AlwaysOnline.Utils
                 surfaceH = sW;
             }
             double scale = surfaceH / StandardHeight;
-
             double width = w * scale;
             double height = h * scale;
 

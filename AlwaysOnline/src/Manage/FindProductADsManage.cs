@@ -152,7 +152,6 @@ namespace AlwaysOnline.Manage
         }
 
         public static ObservableCollection<ADsInfo> GetADsInfo()
-
         {
             return ProductADsInfoList;
         }

@@ -129,7 +129,6 @@ namespace AlwaysOnline.Manage
                 popupWindow.Owner = Global.CurrentWindow;
                 popupWindow.ShowDialog();
 
-
                 ((MainWindow)Application.Current.MainWindow).CloseWindow(true);
 
 

@@ -180,7 +180,6 @@ namespace AlwaysOnline.Manage
                     Global.CurrentWindow = popupWindow;
                     popupWindow.Activate();
                     popupWindow.Show();
-
                 }), System.Windows.Threading.DispatcherPriority.Normal);
             }
         }

@@ -68,7 +68,6 @@ namespace AlwaysOnline.View
                     string filePath = System.IO.Path.Combine(Global.ImagePath, imageName);
                     var shellFile = Microsoft.WindowsAPICodePack.Shell.ShellFile.FromFilePath(filePath);
                     var image = shellFile.Thumbnail.LargeBitmapSource;
-
                     imgAD.Source = image;
                     btnAD.Tag = model.pictureLinkUrl;
                 }

@@ -157,7 +157,6 @@ namespace AlwaysOnline.View
                 // Index 2 relies on the item order built in GetItemRightContextMenu. In any state
                 // other than Success or Fail, the item keeps its last header and enabled state.
                 MenuItem menuItem = contextMenu.Items[2] as MenuItem;
-
                 if (menuItem != null)
                 {
                     if (MainPageViewModel.Instance.ConnectState == ServerConnectState.Success)

@@ -471,7 +471,6 @@ namespace AlwaysOnline.View
                 TextRange range = new TextRange(rtbContent.Document.ContentStart, rtbContent.Document.ContentEnd);
                 range.Load(fileStream, DataFormats.Rtf);
             }
-
         }
     }
 }

@@ -64,7 +64,6 @@ namespace AlwaysOnline.View
                 int minute = 10;
                 int second = 0;
 
-
                 // The countdown shows the time, sleeps one second, then decrements. A negative
                 // second wraps to 59 and takes a minute, so 10:00 becomes 9:59 after one second.
                 // OK is enabled only once the minute goes negative, about 601 seconds after start,

@@ -48,7 +48,6 @@ namespace AlwaysOnline.View
             if(_isHide)
             {
                 if (!(_frameworkElement is FlowBallView))
-
                 {
                     this.Hide();
                 }

@@ -66,7 +66,6 @@ namespace AlwaysOnline.View
                     // Any other code counts as paid, refreshes the plan view and closes the
                     // window.
                     if (paymentInfo == null || paymentInfo.retCode == "-10")
-
                     {
                         gridRechargeSuccess.Visibility = Visibility.Collapsed;
                         gridRechargeFail.Visibility = Visibility.Visible;

@@ -210,8 +210,7 @@ namespace AlwaysOnline.View
                         {
                             // param starts with "&", so these fields are appended to privateAttach
                             // as extra query fields.
-                            string param = "&realm="
- + goodsOrderInfo.realm + "&payType=" + goodsOrderInfo.payType + "&payAmount=" + goodsOrderInfo.payAmount + "&stName=" + goodsOrderInfo.stName + "&productName=" + goodsOrderInfo.productName + "&merchantOrderId=" + goodsOrderInfo.merchantOrderId + "&userName=" + goodsOrderInfo.userName + "&userId=" + goodsOrderInfo.userId;
+                            string param = "&realm=" + goodsOrderInfo.realm + "&payType=" + goodsOrderInfo.payType + "&payAmount=" + goodsOrderInfo.payAmount + "&stName=" + goodsOrderInfo.stName + "&productName=" + goodsOrderInfo.productName + "&merchantOrderId=" + goodsOrderInfo.merchantOrderId + "&userName=" + goodsOrderInfo.userName + "&userId=" + goodsOrderInfo.userId;
 
                             LogHelper.WriteLog(goodsOrderInfo.privateAttach+ param);
                             Process.Start("iexplore.exe", goodsOrderInfo.privateAttach + param);

@@ -271,7 +271,6 @@ namespace AlwaysOnline.View
             ThreadStart ths = delegate
                 {
                     bool hasUpdate = WebDataProvider.GetIsUpdate();
-
                     ui.BeginInvoke(new Action(delegate ()
                     {
                         if (hasUpdate)

@@ -83,7 +83,6 @@ namespace AlwaysOnline.View
             {
                 // Retry reruns the full Init on the same shared view model.
                 ViewModel.StartPageViewModel.Instance.Init(window);                
-
             }
         }
 

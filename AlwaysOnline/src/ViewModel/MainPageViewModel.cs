@@ -1409,7 +1409,6 @@ namespace AlwaysOnline.ViewModel
                         }
                         LogHelper.WriteLog("连接APN异常时显示连接状态");
                         LogHelper.WriteLog("apn:" + apn.APN);
-
                         LogHelper.WriteLog("strError:" + strError);
                         // IsTrafficError stays true until the popup below is closed. While it is
                         // true, ConnectAPN2 and RefreshInetAccessServicePlanView do nothing, so no

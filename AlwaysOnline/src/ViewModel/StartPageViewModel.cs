@@ -315,7 +315,6 @@ namespace AlwaysOnline.ViewModel
             }
 
             if (!LanguageHelper.IsZhCn())
-
             {
                 if (EvritraSDKHelper.GetAlwaysOnlineSetLanguage() == -1)
                 {

@@ -101,7 +101,6 @@ namespace AlwaysOnline.Windows
             #region 设置当前窗体显示内容
             // Without the ask-update flag the user cannot postpone: only download or close remain.
             if (!Global.IsAskUpdate)
-
             {
                 this.btnCancel.Visibility = Visibility.Hidden;
                 this.btnEnter.Margin = new Thickness(0, 0, 0, 15);

@@ -100,7 +100,6 @@ namespace AlwaysOnlineUpdate
                     {
                         GetWindowThreadProcessId(hwnd, out int processId);
                         if (processId == processes[i].Id)
-
                         {
                             hwndPtr = hwnd;
                             isRun = true;

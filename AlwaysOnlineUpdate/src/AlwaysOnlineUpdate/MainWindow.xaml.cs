@@ -115,7 +115,6 @@ namespace AlwaysOnlineUpdate
                             Thread t = new Thread(new ThreadStart(delegate
                             {
                                 Thread.Sleep(500);
-
                                 dispatcher.BeginInvoke(new Action(delegate
                                 {
                                     UpdateWindow updateWindow = new UpdateWindow(0);

@@ -344,7 +344,6 @@ namespace AlwaysOnlineUpdate.Manage
                 return string.Format("{0} KB/s", speed.ToString("0.00"));
             }
             return string.Format("{0} B/s", speed.ToString("0.00"));
-
         }
 
         /// <summary>

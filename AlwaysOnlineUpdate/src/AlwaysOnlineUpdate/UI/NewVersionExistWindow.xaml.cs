@@ -20,7 +20,6 @@ namespace AlwaysOnlineUpdate.UI
             btnEnter.Content = lan.GetMutiLanguageText("Update Btn Download and Install");
             // Without the ask-update flag the user cannot postpone: only download remains.
             if (!WebDataProvider.IsAskUpdate)
-
             {
                 btnCancel.Visibility = Visibility.Collapsed;
             }

@@ -377,7 +377,6 @@ namespace AlwaysOnlineUpdate.UI
                     bool isRunning = false;
                     System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
                     foreach (System.Diagnostics.Process p in processes)
-
                     {
                         if (p.Id == int.Parse(GlobalVar.ProcessID))
                         {
