@@ -32,9 +32,9 @@ namespace AlwaysOnline.Manage
                 // this call returns without starting another.
                 lock (updatingLock)
                 {
-                    if (GetAdInfoUpdateStatus())
+                    if (IsUpdating)
                         return;
-                    SetAdInfoUpdateStatus(true);
+                    IsUpdating = true;
                 }
                 // Only the text after the first "||" in DeviceID is sent, e.g. "x||abc" sends
                 // "abc".

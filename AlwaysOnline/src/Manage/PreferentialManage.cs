@@ -27,9 +27,9 @@ namespace AlwaysOnline.Manage
                 // result.
                 lock (updatingLock)
                 {
-                    if (GetPreferentialInfoUpdateStatus())
+                    if (IsUpdating)
                         return;
-                    SetPreferentialInfoUpdateStatus(true);
+                    IsUpdating = true;
                 }
                 var tmpPInfo = PreferentialHelper.UpdatePreferentialInfo(Global.ConfigPath, Global.ImagePath, InstanceBridge.Instance.ICCID,
                      InstanceBridge.Instance.DeviceID.Substring(InstanceBridge.Instance.DeviceID.IndexOf("||") + 2), InstanceBridge.Instance.LoginUser.Token,
