@@ -56,16 +56,13 @@ namespace AlwaysOnline.View
                         break;
                     }
                 }
-                // An ad whose image is not stored locally is treated as no ad.
-                if (model != null && !string.IsNullOrEmpty(model.pictureUrl) && System.IO.File.Exists(System.IO.Path.Combine(Global.ImagePath, System.IO.Path.GetFileName(model.pictureUrl))))
+                // The image must already be stored locally under the URL's file name, e.g.
+                // ".../img/banner.png" as Global.ImagePath\banner.png; otherwise there is no ad.
+                string filePath = model == null || string.IsNullOrEmpty(model.pictureUrl) ? null : System.IO.Path.Combine(Global.ImagePath, System.IO.Path.GetFileName(model.pictureUrl));
+                if (filePath != null && System.IO.File.Exists(filePath))
                 {
                     // 116 matches the row height in the XAML. Zero hides the banner row.
                     rADs.Height = new GridLength(116, GridUnitType.Pixel);
-                    // The image must already be stored locally under the URL's file name, e.g.
-                    // ".../img/banner.png" becomes Global.ImagePath\banner.png.
-                    string imageName = System.IO.Path.GetFileName(model.pictureUrl);
-
-                    string filePath = System.IO.Path.Combine(Global.ImagePath, imageName);
                     var shellFile = Microsoft.WindowsAPICodePack.Shell.ShellFile.FromFilePath(filePath);
                     var image = shellFile.Thumbnail.LargeBitmapSource;
                     imgAD.Source = image;

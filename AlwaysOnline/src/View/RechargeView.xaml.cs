@@ -93,7 +93,8 @@ namespace AlwaysOnline.View
                 }
 
                 // An ad whose image is not stored locally is treated as no ad.
-                if (adsInfo != null && !string.IsNullOrEmpty(adsInfo.pictureUrl) && System.IO.File.Exists(System.IO.Path.Combine(Manage.Global.ImagePath, System.IO.Path.GetFileName(adsInfo.pictureUrl))))
+                string img = adsInfo == null || string.IsNullOrEmpty(adsInfo.pictureUrl) ? null : System.IO.Path.Combine(Manage.Global.ImagePath, System.IO.Path.GetFileName(adsInfo.pictureUrl));
+                if (img != null && System.IO.File.Exists(img))
                 {
                     // The ad row takes 116 px and the ICCID and package rows shrink. The total is
                     // 116+66+96 = 278 px, against 0+120+156 = 276 px without an ad.
@@ -104,9 +105,6 @@ namespace AlwaysOnline.View
                     rICCID.Margin = new Thickness(25, 10, 0, 0);
                     txtICCID.Margin = new Thickness(25, 0, 0, 0);
 
-                    string fileName = System.IO.Path.GetFileName(adsInfo.pictureUrl);
-
-                    string img = System.IO.Path.Combine(Manage.Global.ImagePath, fileName);
                     ShellFile shellFile = ShellFile.FromFilePath(img);
                     BitmapSource shellThumb = shellFile.Thumbnail.LargeBitmapSource;
                     imgAD.Source = shellThumb;
